@@ -1,0 +1,64 @@
+using Forms.Common.Collections;
+using System.Threading.Tasks;
+using SQLite;
+
+namespace Forms.Data.Entities
+{
+    public class CollectionData
+    {
+
+        private readonly SQLiteAsyncConnection _database;
+
+        public CollectionData(SQLiteAsyncConnection database)
+        {
+            _database = database;
+        }
+
+        public async Task InsertOrUpdate(CollectionModel collection)
+        {
+            try
+            {
+                // Begins a transaction on the connection that sits under the async connection, so
+                // a collection and its items are committed or rolled back together.
+                _database.GetConnection().BeginTransaction();
+
+                await _database.InsertOrReplaceAsync(collection);
+
+                foreach (var i in collection.Items)
+                {
+                    await _database.InsertOrReplaceAsync(i);
+                }
+
+                _database.GetConnection().Commit();
+            }
+            catch
+            {
+                // Any failure rolls back the collection and all its items and then rethrows the
+                // error.
+                _database.GetConnection().Rollback();
+                throw;
+            }
+        }
+
+        public async Task<CollectionModel> GetCollection(int collectionID)
+        {
+            var res = await _database.Table<CollectionModel>().Where(w => w.ID == collectionID).FirstOrDefaultAsync();
+
+            if (res != null)
+            {
+                // Only active items are loaded into the collection.
+                var items = await _database.Table<CollectionItemModel>().Where(w => w.CollectionID == collectionID && w.IsActive).ToListAsync();
+                res.Items = items;
+            }
+            else
+            {
+                // A missing collection is logged and null is returned to the caller.
+                Services.Logger.Log($"Failed to find collection {collectionID}", "");
+            }
+
+            return res;
+        }
+
+    }
+
+}

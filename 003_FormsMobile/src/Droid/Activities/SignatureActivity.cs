@@ -1,0 +1,104 @@
+using System.IO;
+
+using Android.App;
+using Android.Content;
+using Android.Graphics;
+using Android.OS;
+using Android.Widget;
+
+using Xamarin.Controls;
+
+using Forms.Data.Sqlite;
+
+namespace Forms.Mobile.Droid.Activities
+{
+    [Activity(Label = "Signature", Theme = "@style/AppTheme")]
+    public class SignatureActivity : Android.App.Activity
+    {
+        string _filePath;
+        bool _exists;
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            SetContentView(Resource.Layout.signature_layout);
+
+            // The path both decides whether an earlier signature is shown and sets where a new one
+            // is written.
+            _filePath = Intent.GetStringExtra("filePath");
+
+            var signature = FindViewById<SignaturePadView>(Resource.Id.signatureView);
+            if (System.IO.File.Exists(_filePath))
+            {
+                _exists = true;
+                signature.Visibility = Android.Views.ViewStates.Gone;
+                var img = FindViewById<ImageView>(Resource.Id.imageView);
+                img.SetImageBitmap(BitmapFactory.DecodeFile(_filePath));
+                img.Visibility = Android.Views.ViewStates.Visible;
+            }
+
+            FindViewById(Resource.Id.acceptButton).Click += (s, e) =>
+            {
+                // An existing signature that was not cleared is left untouched, so accept reports
+                // Canceled and the caller changes nothing.
+                if (_exists)
+                {
+                    SetResult(Android.App.Result.Canceled);
+                }
+                else
+                {
+                    if (!signature.IsBlank)
+                    {
+                        var image = signature.GetImage(Color.Black, Color.Transparent, true, true);
+                        SaveSignature(image);
+                    }
+                    var data = new Intent();
+                    data.PutExtra("file", _filePath);
+                    // "cleared" is true when the pad was left blank; no file is written then and
+                    // any earlier file was already deleted by Clear.
+                    data.PutExtra("cleared", signature.IsBlank);
+
+                    SetResult(Android.App.Result.Ok, data);
+                }
+                Finish();
+            };
+
+            FindViewById(Resource.Id.clearButton).Click += (s, e) =>
+            {
+                signature.Clear();
+                signature.Visibility = Android.Views.ViewStates.Visible;
+                FindViewById<ImageView>(Resource.Id.imageView).Visibility = Android.Views.ViewStates.Gone;
+                // Deletes the stored file at once, before accept or cancel, so clearing and then
+                // cancelling still loses the old signature.
+                if(_exists)
+                    System.IO.File.Delete(_filePath);
+
+                _exists = false;
+            };
+
+            FindViewById(Resource.Id.cancelButton).Click += (s, e) =>
+            {
+                SetResult(Android.App.Result.Canceled);
+                Finish();
+            };
+        }
+
+        /// <summary>
+        /// Overwrites the target file as a lossless PNG; returns null and writes nothing when there
+        /// is no bitmap.
+        /// </summary>
+        string SaveSignature(Bitmap bitmap)
+        {
+            if (bitmap != null)
+            {
+                using (var stream = new FileStream(_filePath, FileMode.Create))
+                {
+                    bitmap.Compress(Bitmap.CompressFormat.Png, 100, stream);
+                }
+
+                return _filePath;
+            }
+            return null;
+        }
+    }
+}

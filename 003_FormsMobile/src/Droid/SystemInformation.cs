@@ -1,0 +1,22 @@
+using Android.OS;
+using Forms.Data;
+using Forms.Data.Services;
+using Xamarin.Essentials;
+
+namespace Forms.Mobile.Droid
+{
+    public class SystemInformation : ISystemInformation
+    {
+        public string VersionNumber => AppInfo.BuildString;
+
+        /// <summary>
+        /// Identity.Current is expected to hold a token; Username is empty after logout.
+        /// </summary>
+        public string CurrentUser => Identity.Current.Token.Username;
+
+        public string DeviceName
+        {
+            get { return Build.Model; }
+        }
+    }
+}
