@@ -7,6 +7,8 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using FormsCommon = Forms.Common;
+using SubmissionModel = Forms.Data.Entities.Models.SubmissionModel;
+using WorkflowSubmissionModel = Forms.Data.Entities.Models.WorkflowSubmissionModel;
 
 namespace Forms.Data
 {

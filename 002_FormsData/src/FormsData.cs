@@ -9,6 +9,9 @@ using SQLite;
 using Forms.Data.Entities;
 using Forms.Data.Entities.Models;
 using Forms.Common.Forms;
+using FormOverviewModel = Forms.Data.Entities.Models.FormOverviewModel;
+using SubmissionModel = Forms.Data.Entities.Models.SubmissionModel;
+using WorkflowSubmissionModel = Forms.Data.Entities.Models.WorkflowSubmissionModel;
 
 namespace Forms.Data
 {

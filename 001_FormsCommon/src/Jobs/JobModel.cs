@@ -14,7 +14,8 @@ namespace Forms.Common.Jobs
         Pending = 4,
         Started = 1,
         Canceled = 2,
-        Complete = 3
+        Complete = 3,
+        Late = 5
     }
 
     public class JobModel

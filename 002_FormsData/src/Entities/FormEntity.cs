@@ -7,6 +7,7 @@ namespace Forms.Data.Entities
     using System.Linq;
     using System.Threading.Tasks;
     using System;
+    using SubmissionModel = Forms.Data.Entities.Models.SubmissionModel;
 
     public class FormEntity : FormModel
     {

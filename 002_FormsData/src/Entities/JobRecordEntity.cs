@@ -16,8 +16,8 @@ namespace Forms.Data.Entities
                 if(States.Any())
                     return (JobStates)States.OrderByDescending(o => o.Date).First().State;
 
-                // A record with no states at all reads as Completed.
-                return JobStates.Completed;
+                // A record with no states at all reads as Complete.
+                return JobStates.Complete;
             }
         }
 
@@ -81,7 +81,7 @@ namespace Forms.Data.Entities
 
             // Completed covers both success and cancel, so either way the schedule's submissions
             // are cleared before the record is saved.
-            if (state == JobStates.Completed)
+            if (state == JobStates.Complete)
             {
                 //Jobs complete with either success or cancel, either way delete the submission...
                 await DatabaseManager.Database.Submissions.DeleteSubmissionForScheduleAsync(ScheduleID);

@@ -8,6 +8,8 @@ using System.Threading.Tasks;
 
 using SQLite;
 using Forms.Common.Forms;
+using SubmissionModel = Forms.Data.Entities.Models.SubmissionModel;
+using WorkflowSubmissionModel = Forms.Data.Entities.Models.WorkflowSubmissionModel;
 
 namespace Forms.Data.Entities
 {

@@ -1,5 +1,4 @@
 using Forms.Common.Core;
-using Forms.Common.Security;
 using System;
 
 namespace Forms.Data.Services

@@ -1,5 +1,3 @@
-using Forms.Common.Config;
-
 namespace Forms.Data.Services
 {
     /// <summary>

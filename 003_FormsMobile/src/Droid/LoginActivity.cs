@@ -223,7 +223,7 @@ namespace Forms.Mobile.Droid
                 try
                 {
                     // Remove all database data
-                    await DatabaseManager.Database.ClearAsync();
+                    DatabaseManager.Database.Clear();
 
                     // Remove Token data
                     if (Identity.Current.Token != null)

@@ -8,6 +8,7 @@ using Forms.Data.Entities;
 using Forms.Data.Entities.Models;
 using Forms.Data.Services;
 using Forms.Mobile.Components.FormItems.Inputs;
+using SubmissionModel = Forms.Data.Entities.Models.SubmissionModel;
 
 namespace Forms.Mobile.Components.FormItems
 {

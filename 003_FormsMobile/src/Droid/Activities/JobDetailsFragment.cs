@@ -164,7 +164,7 @@ namespace Forms.Mobile.Droid.Activities
 			{
 				switch (_record.CurrentState)
 				{
-					case Forms.Common.Jobs.JobStates.InProgress:
+					case Forms.Common.Jobs.JobStates.Started:
 						_start.Visibility = Android.Views.ViewStates.Gone;
 						_complete.Visibility = Android.Views.ViewStates.Visible;
 						_controls.Visibility = Android.Views.ViewStates.Visible;
@@ -406,7 +406,7 @@ namespace Forms.Mobile.Droid.Activities
 				SubmissionID = _workflowSubmission.WorkflowSubmissionID,
 			});
 
-			await _record.UpdateStateAsync(Forms.Common.Jobs.JobStates.InProgress);
+			await _record.UpdateStateAsync(Forms.Common.Jobs.JobStates.Started);
 			await _record.SaveAsync();
 
 

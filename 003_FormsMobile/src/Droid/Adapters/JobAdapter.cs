@@ -117,13 +117,13 @@ namespace Forms.Mobile.Droid.Adapters
             {
                 switch (job.State)
                 {
-                    case Common.Jobs.JobStates.Late:
+                    case Forms.Common.Jobs.JobStates.Late:
                         ItemView.SetBackgroundColor(Color.ParseColor("#FFF9D9"));
                         break;
-                    case Common.Jobs.JobStates.Cancelled:
+                    case Forms.Common.Jobs.JobStates.Canceled:
                         ItemView.SetBackgroundColor(Color.ParseColor("#FDD8D8"));
                         break;
-                    case Common.Jobs.JobStates.Complete:
+                    case Forms.Common.Jobs.JobStates.Complete:
                         ItemView.SetBackgroundColor(Color.ParseColor("#CDFAD4"));
                         break;
                 }

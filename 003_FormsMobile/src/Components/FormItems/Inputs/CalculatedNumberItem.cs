@@ -1,6 +1,4 @@
-using Forms.Data.Models.Customs;
 using Forms.Mobile.Components.FormItems.Inputs.Observations;
-using Forms.Mobile.Repositories;
 using Newtonsoft.Json.Linq;
 using System;
 using Xamarin.Forms;

@@ -1,6 +1,4 @@
 using System;
-using Forms.Data.Models.Inspections;
-using Forms.Mobile.Repositories;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 

@@ -1,5 +1,4 @@
 using Forms.Mobile.Components.FormItems.Inputs.Observations;
-using Forms.Mobile.Controls;
 using Xamarin.Forms;
 using System;
 using Xamarin.Forms.Internals;

@@ -1,5 +1,4 @@
 using Forms.Data.Services;
-using Forms.Mobile.Repositories;
 
 namespace Forms.Mobile.Components.FormItems.Inputs.Observations
 {

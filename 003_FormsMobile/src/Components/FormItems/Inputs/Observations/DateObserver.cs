@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Forms.Mobile.Repositories;
 
 namespace Forms.Mobile.Components.FormItems.Inputs.Observations
 {

@@ -1,4 +1,3 @@
-using Forms.Mobile.Repositories;
 using Newtonsoft.Json.Linq;
 using System;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Forms.Data.Services;
-using Forms.Mobile.Repositories;
 
 namespace Forms.Mobile.Components.FormItems.Inputs.Observations
 {

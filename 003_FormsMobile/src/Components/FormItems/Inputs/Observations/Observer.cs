@@ -1,5 +1,3 @@
-using Forms.Data.Models.Customs;
-using Forms.Mobile.Repositories;
 
 namespace Forms.Mobile.Components.FormItems.Inputs.Observations
 {

@@ -1,5 +1,3 @@
-using Forms.Mobile.Repositories;
-using Forms.Mobile.Repositories.Rows;
 using System;
 using System.Linq;
 
