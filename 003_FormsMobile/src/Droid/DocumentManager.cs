@@ -12,6 +12,8 @@ using System.IO;
 using System.Linq;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Forms.Mobile.Droid.DocumentManager))]
+
 namespace Forms.Mobile.Droid
 {
     /// <summary>

@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using Xamarin.Essentials;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Forms.Mobile.Droid.FileManager))]
+
 namespace Forms.Mobile.Droid
 {
     public class FileManager : Data.IFileHelper

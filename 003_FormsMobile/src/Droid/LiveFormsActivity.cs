@@ -14,8 +14,6 @@ using AndroidX.Core.Content;
 using Forms.Common.Forms;
 using Forms.Mobile.Droid.Activities;
 using Forms.Mobile.Droid.Extensions;
-using Forms.Mobile.Droid.Extensions.Tools;
-using Forms.Mobile.Tools;
 using Xamarin.Forms.Platform.Android;
 
 namespace Forms.Mobile.Droid

@@ -11,7 +11,6 @@ using Forms.Data;
 using Forms.Data.Services;
 using Forms.Mobile.Droid.Activities;
 using Firebase.Iid;
-using Forms.Common.Repositories;
 using Forms.Common.User;
 using System;
 using System.Collections.Generic;

@@ -3,6 +3,8 @@ using Forms.Data;
 using Forms.Data.Services;
 using Xamarin.Essentials;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Forms.Mobile.Droid.SystemInformation))]
+
 namespace Forms.Mobile.Droid
 {
     public class SystemInformation : ISystemInformation

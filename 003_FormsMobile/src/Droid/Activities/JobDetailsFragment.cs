@@ -12,13 +12,13 @@ using Forms.Data;
 using Forms.Data.Entities;
 using System.Linq;
 using Android.Webkit;
-using Forms.Data.Services.Models;
 using Forms.Data.Entities.Models;
 using AndroidX.Activity.Result;
 using AndroidX.Activity.Result.Contract;
 using Forms.Mobile.Droid.Core;
 using Android.Widget;
 using Forms.Mobile.Droid.Extensions;
+using WorkflowSubmissionModel = Forms.Data.Entities.Models.WorkflowSubmissionModel;
 
 namespace Forms.Mobile.Droid.Activities
 {

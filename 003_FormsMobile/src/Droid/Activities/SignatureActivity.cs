@@ -8,7 +8,6 @@ using Android.Widget;
 
 using Xamarin.Controls;
 
-using Forms.Data.Sqlite;
 
 namespace Forms.Mobile.Droid.Activities
 {

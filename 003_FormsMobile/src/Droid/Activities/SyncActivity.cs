@@ -9,7 +9,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Forms.Data;
 using Forms.Data.Services;
-using Forms.Data.Sqlite;
 
 namespace Forms.Mobile.Droid.Activities
 {

@@ -73,7 +73,7 @@ namespace Forms.Mobile.Droid.Core.FormItems
                             var regEx = new Regex(_input.Pattern, RegexOptions.IgnoreCase);
                             var match = regEx.Match(txt);
                             if(match.Success) {
-                                var barCode = match.Groups.FirstOrDefault(g => g.Name.ToLower() == "barcode");
+                                var barCode = match.Groups.FirstOrDefault<Group>(g => g.Name.ToLower() == "barcode");
                                 if(barCode != null) {
                                     txt = barCode.Value;
                                 } else {

@@ -6,7 +6,6 @@ using System;
 using Forms.Data;
 using Forms.Mobile.Components.FormItems.Inputs;
 using Forms.Mobile.Droid.Activities;
-using Forms.Mobile.Droid.Services;
 using Android.Graphics;
 using Forms.Data.Services;
 

@@ -13,7 +13,6 @@ using Forms.Data.Services;
 using Forms.Mobile.Components.FormItems.Inputs;
 using Forms.Mobile.Droid.Activities;
 using Forms.Mobile.Droid.Extensions;
-using Forms.Mobile.Extensions;
 
 namespace Forms.Mobile.Droid.Core.FormItems
 {

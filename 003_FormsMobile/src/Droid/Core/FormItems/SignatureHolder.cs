@@ -11,7 +11,6 @@ using Forms.Data;
 using Forms.Mobile.Droid.Activities;
 using Forms.Mobile.Components.FormItems.Inputs;
 using Forms.Data.Services;
-using Forms.Mobile.Droid.Services;
 using Forms.Mobile.Droid.Extensions;
 
 namespace Forms.Mobile.Droid.Core.FormItems

@@ -12,7 +12,6 @@ using Android.Graphics;
 using Forms.Common.Collections;
 using Forms.Data;
 using Forms.Mobile.Droid.Extensions;
-using Forms.Mobile.Droid.Services;
 
 namespace Forms.Mobile.Droid.Core.FormItems
 {
