@@ -148,7 +148,6 @@ namespace Android.Content.Res
 namespace Android.Util
 {
     public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2 }
-    [Flags] public enum Base64Flags { Default = 0, NoPadding = 1, NoWrap = 2, UrlSafe = 8 }
     public interface IAttributeSet : Android.Runtime.IJavaObject { }
     public class DisplayMetrics : Java.Lang.Object
     {
@@ -157,67 +156,4 @@ namespace Android.Util
         public float Density { get; set; } = 1f;
     }
     public static class TypedValue { public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics metrics) => value; }
-    public static class Base64 { public static byte[] Decode(byte[] input, Base64Flags flags) => input; }
-}
-
-namespace Android.Net
-{
-    public abstract class Uri : Java.Lang.Object, Android.OS.IParcelable
-    {
-        public abstract string Path { get; }
-        public static Uri Parse(string uriString) => null;
-        public static Uri FromFile(Java.IO.File file) => null;
-    }
-}
-
-namespace Android.Provider
-{
-    public static class MediaStore
-    {
-        public const string ActionImageCapture = "android.media.action.IMAGE_CAPTURE";
-        public const string ExtraOutput = "output";
-    }
-}
-
-namespace Android.Webkit
-{
-    public class MimeTypeMap : Java.Lang.Object
-    {
-        public static MimeTypeMap Singleton { get; } = new MimeTypeMap();
-        public string GetMimeTypeFromExtension(string extension) => null;
-    }
-}
-
-
-namespace Android.Media
-{
-    public enum Orientation { Undefined = 0, Normal = 1, FlipHorizontal = 2, Rotate180 = 3, FlipVertical = 4, Transpose = 5, Rotate90 = 6, Transverse = 7, Rotate270 = 8 }
-    public class ExifInterface : Java.Lang.Object
-    {
-        public const string TagOrientation = "Orientation";
-        public ExifInterface(string filename) { }
-        public string GetAttribute(string tag) => null;
-    }
-}
-
-namespace Android.Locations
-{
-    using Android.OS;
-    public enum Availability { OutOfService = 0, TemporarilyUnavailable = 1, Available = 2 }
-    public class Location : Java.Lang.Object { public double Latitude { get; set; } public double Longitude { get; set; } }
-    public interface ILocationListener : Android.Runtime.IJavaObject
-    {
-        void OnLocationChanged(Location location);
-        void OnProviderDisabled(string provider);
-        void OnProviderEnabled(string provider);
-        void OnStatusChanged(string provider, [Android.Runtime.GeneratedEnum] Availability status, Bundle extras);
-    }
-    public class LocationManager : Java.Lang.Object
-    {
-        public const string GpsProvider = "gps";
-        public const string NetworkProvider = "network";
-        public virtual void RequestLocationUpdates(string provider, long minTimeMs, float minDistanceM, ILocationListener listener) { }
-        public virtual void RemoveUpdates(ILocationListener listener) { }
-        public virtual Location GetLastKnownLocation(string provider) => null;
-    }
 }

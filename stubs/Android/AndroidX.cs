@@ -22,10 +22,6 @@ namespace AndroidX.Core.Content
         public static implicit operator Android.Content.PM.Permission(PermissionCheck p) => p._value;
         public static implicit operator int(PermissionCheck p) => (int)p._value;
     }
-    public class FileProvider : Java.Lang.Object
-    {
-        public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file) => null;
-    }
 }
 namespace AndroidX.Core.App
 {

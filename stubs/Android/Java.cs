@@ -47,15 +47,3 @@ namespace Java.IO
         public File[] ListFiles() => System.IO.Directory.Exists(AbsolutePath) ? System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.IO.Directory.GetFileSystemEntries(AbsolutePath), p => new File(p))) : null;
     }
 }
-namespace Org.Json
-{
-    public class JSONObject : Java.Lang.Object
-    {
-        readonly Newtonsoft.Json.Linq.JObject _o;
-        public JSONObject(string json) { _o = Newtonsoft.Json.Linq.JObject.Parse(json); }
-        public bool Has(string name) => _o.ContainsKey(name);
-        public string GetString(string name) => (string)_o[name] ?? throw new System.Exception("JSONException: No value for " + name);
-        public long GetLong(string name) => (long)_o[name];
-        public int GetInt(string name) => (int)_o[name];
-    }
-}
