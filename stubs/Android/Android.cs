@@ -1,7 +1,9 @@
-// Stand-in for Mono.Android: Android, Android.OS, Android.Content, Android.Util, Android.Net, Android.Webkit, Android.Media, Android.Locations, so that the app builds and runs on this machine
-// without Android. Only the types and members that the app uses.
+// Stand-in for Mono.Android: Android, Android.OS, Android.Content, Android.Content.PM, Android.Content.Res and Android.Util,
+// so that the app builds and runs on this machine without Android. Only the types and members that the app uses; the
+// device behind them is StandIn.Host (Host.cs) and the resources StandIn.Res (Inflater.cs).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.Content;
 using Android.OS;
 using Android.Views;
@@ -41,10 +43,13 @@ namespace Android.OS
         public static string Model { get; set; } = "StandIn";
         public static class VERSION { public static BuildVersionCodes SdkInt { get; set; } = BuildVersionCodes.Tiramisu; }
     }
+    /// <summary>Typed values by key; a getter answers its default when the value has another type.</summary>
     public sealed class Bundle : Java.Lang.Object
     {
         readonly Dictionary<string, object> _values = new Dictionary<string, object>();
         public Bundle() { }
+        internal void Put(string key, object value) => _values[key] = value;
+        internal object Get(string key) => _values.TryGetValue(key, out var v) ? v : null;
         public void PutInt(string key, int value) => _values[key] = value;
         public void PutString(string key, string value) => _values[key] = value;
         public void PutBoolean(string key, bool value) => _values[key] = value;
@@ -63,6 +68,7 @@ namespace Android.Content
     public enum DialogButtonType { Positive = -1, Negative = -2, Neutral = -3 }
     public interface IDialogInterface : Android.Runtime.IJavaObject { }
     public class DialogClickEventArgs : EventArgs { public DialogClickEventArgs(int which) { Which = which; } public int Which { get; } }
+    public class ActivityNotFoundException : Exception { public ActivityNotFoundException(string message) : base(message) { } }
     public interface ISharedPreferences : Android.Runtime.IJavaObject
     {
         bool Contains(string key);
@@ -74,49 +80,75 @@ namespace Android.Content
         ISharedPreferencesEditor PutString(string key, string value);
         bool Commit();
     }
+    /// <summary>Every context of the app shares the device's resources, package, data folder and preferences.</summary>
     public abstract class Context : Java.Lang.Object
     {
         public const string LocationService = "location";
         public const string InputMethodService = "input_method";
-        public virtual Android.Content.Res.Resources Resources => null;
-        public virtual Context ApplicationContext => null;
-        public virtual Android.Content.PM.PackageManager PackageManager => null;
-        public virtual string PackageName => null;
-        public virtual Java.Lang.Object GetSystemService(string name) => null;
-        public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => null;
-        public virtual void StartActivity(Intent intent) { }
+        static readonly Android.Content.Res.Resources _resources = new Android.Content.Res.Resources();
+        static readonly Android.Content.PM.PackageManager _packageManager = new StandInPackageManager();
+        public virtual Android.Content.Res.Resources Resources => _resources;
+        public virtual Context ApplicationContext => Android.App.Application.Context;
+        public virtual Android.Content.PM.PackageManager PackageManager => _packageManager;
+        public virtual string PackageName => StandIn.Host.PackageName;
+        public virtual Java.IO.File FilesDir => new Java.IO.File(StandIn.Host.DataDir);
+        public virtual Java.Lang.Object GetSystemService(string name) => StandIn.Host.SystemService(name);
+        public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => StandIn.Host.Preferences(name);
+        public virtual void StartActivity(Intent intent) => StandIn.Host.StartActivity(this, intent, -1, null);
+
+        sealed class StandInPackageManager : Android.Content.PM.PackageManager
+        {
+            public override Android.Content.PM.PackageInfo GetPackageInfo(string packageName, Android.Content.PM.PackageInfoFlags flags)
+            {
+                if (packageName != StandIn.Host.PackageName) throw new Exception("PackageManager$NameNotFoundException: " + packageName);
+                return new Android.Content.PM.PackageInfo { VersionName = StandIn.Host.VersionName, LongVersionCode = StandIn.Host.VersionCode };
+            }
+        }
     }
     public class ContextWrapper : Context
     {
         public ContextWrapper(Context @base) { BaseContext = @base; }
         public Context BaseContext { get; }
     }
+    /// <summary>An action with data, or an activity type, with typed extras.</summary>
     public class Intent : Java.Lang.Object
     {
         public const string ActionView = "android.intent.action.VIEW";
+        Bundle _extras;
         public Intent() { }
-        public Intent(string action) { }
-        public Intent(string action, Android.Net.Uri uri) { }
-        public Intent(Context packageContext, Type type) { }
-        public Intent PutExtra(string name, string value) => this;
-        public Intent PutExtra(string name, string[] value) => this;
-        public Intent PutExtra(string name, int value) => this;
-        public Intent PutExtra(string name, long value) => this;
-        public Intent PutExtra(string name, double value) => this;
-        public Intent PutExtra(string name, bool value) => this;
-        public Intent PutExtra(string name, Android.OS.IParcelable value) => this;
-        public Bundle Extras => null;
-        public Intent PutStringArrayListExtra(string name, IList<string> value) => this;
-        public string GetStringExtra(string name) => null;
-        public string[] GetStringArrayExtra(string name) => null;
-        public IList<string> GetStringArrayListExtra(string name) => null;
-        public int GetIntExtra(string name, int defaultValue) => defaultValue;
-        public long GetLongExtra(string name, long defaultValue) => defaultValue;
-        public double GetDoubleExtra(string name, double defaultValue) => defaultValue;
-        public bool GetBooleanExtra(string name, bool defaultValue) => defaultValue;
-        public Intent SetFlags(ActivityFlags flags) => this;
-        public Intent AddFlags(ActivityFlags flags) => this;
-        public Intent SetDataAndType(Android.Net.Uri data, string type) => this;
+        public Intent(string action) { Action = action; }
+        public Intent(string action, Android.Net.Uri uri) { Action = action; Data = uri; }
+        public Intent(Context packageContext, Type type) { Component = type; }
+        internal string Action { get; }
+        internal Type Component { get; }
+        internal Android.Net.Uri Data { get; private set; }
+        internal string DataType { get; private set; }
+        internal ActivityFlags Flags { get; private set; }
+        Intent Put(string name, object value)
+        {
+            (_extras ??= new Bundle()).Put(name, value);
+            return this;
+        }
+        object Get(string name) => _extras?.Get(name);
+        public Intent PutExtra(string name, string value) => Put(name, value);
+        public Intent PutExtra(string name, string[] value) => Put(name, value?.ToArray());
+        public Intent PutExtra(string name, int value) => Put(name, value);
+        public Intent PutExtra(string name, long value) => Put(name, value);
+        public Intent PutExtra(string name, double value) => Put(name, value);
+        public Intent PutExtra(string name, bool value) => Put(name, value);
+        public Intent PutExtra(string name, Android.OS.IParcelable value) => Put(name, value);
+        public Bundle Extras => _extras;
+        public Intent PutStringArrayListExtra(string name, IList<string> value) => Put(name, value == null ? null : new List<string>(value));
+        public string GetStringExtra(string name) => Get(name) as string;
+        public string[] GetStringArrayExtra(string name) => Get(name) as string[];
+        public IList<string> GetStringArrayListExtra(string name) => Get(name) as IList<string>;
+        public int GetIntExtra(string name, int defaultValue) => Get(name) is int v ? v : defaultValue;
+        public long GetLongExtra(string name, long defaultValue) => Get(name) is long v ? v : defaultValue;
+        public double GetDoubleExtra(string name, double defaultValue) => Get(name) is double v ? v : defaultValue;
+        public bool GetBooleanExtra(string name, bool defaultValue) => Get(name) is bool v ? v : defaultValue;
+        public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
+        public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
+        public Intent SetDataAndType(Android.Net.Uri data, string type) { Data = data; DataType = type; return this; }
     }
 }
 
@@ -125,23 +157,35 @@ namespace Android.Content.PM
     public enum Permission { Granted = 0, Denied = -1 }
     public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, SensorLandscape = 6, SensorPortrait = 7, FullSensor = 10, Locked = 14 }
     [Flags] public enum PackageInfoFlags { }
-    public class PackageInfo : Java.Lang.Object { public string VersionName { get; set; } }
+    public class PackageInfo : Java.Lang.Object
+    {
+        public string VersionName { get; set; }
+        public long LongVersionCode { get; set; }
+    }
     public abstract class PackageManager : Java.Lang.Object { public abstract PackageInfo GetPackageInfo(string packageName, [Android.Runtime.GeneratedEnum] PackageInfoFlags flags); }
 }
 
 namespace Android.Content.Res
 {
     public enum Orientation { Undefined = 0, Portrait = 1, Landscape = 2 }
-    public class Configuration : Java.Lang.Object { public Orientation Orientation { get; set; } }
+    public class Configuration : Java.Lang.Object { public Orientation Orientation { get; set; } = Orientation.Portrait; }
     public class ColorStateList : Java.Lang.Object { }
+    /// <summary>The app's resources: strings and arrays from Resources/values, files from Resources/drawable.</summary>
     public class Resources : Java.Lang.Object
     {
-        public virtual Android.Util.DisplayMetrics DisplayMetrics => null;
-        public virtual Configuration Configuration => null;
-        public virtual string GetString(int id) => null;
-        public virtual string[] GetStringArray(int id) => null;
-        public virtual System.IO.Stream OpenRawResource(int id) => null;
-        public virtual Android.Graphics.Typeface GetFont(int id) => null;
+        readonly Android.Util.DisplayMetrics _metrics = new Android.Util.DisplayMetrics();
+        readonly Configuration _configuration = new Configuration();
+        public virtual Android.Util.DisplayMetrics DisplayMetrics => _metrics;
+        public virtual Configuration Configuration => _configuration;
+        public virtual string GetString(int id) => StandIn.Res.String(id);
+        public virtual string[] GetStringArray(int id) => StandIn.Res.Array(id);
+        public virtual System.IO.Stream OpenRawResource(int id) => StandIn.Res.Raw(id);
+        public virtual Android.Graphics.Typeface GetFont(int id)
+        {
+            var name = StandIn.Res.Name("Font", id);
+            if (name == null || StandIn.Res.File("font", name) == null) throw new Exception($"Resources$NotFoundException: Font resource ID #0x{id:x}");
+            return new Android.Graphics.Typeface();
+        }
     }
 }
 
@@ -155,5 +199,8 @@ namespace Android.Util
         public int HeightPixels { get; set; } = 1920;
         public float Density { get; set; } = 1f;
     }
-    public static class TypedValue { public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics metrics) => value; }
+    public static class TypedValue
+    {
+        public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics metrics) => unit == ComplexUnitType.Px ? value : value * metrics.Density;
+    }
 }

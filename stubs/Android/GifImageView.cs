@@ -1,17 +1,24 @@
 // Stand-in for GifImageView (Felipecsl.GifImageViewLibrary), so that the app builds and runs on this machine
-// without Android. Only the types and members that the app uses.
-using System;
-using System.Collections.Generic;
+// without Android. Only the types and members that the app uses. It keeps the GIF's bytes; nothing is animated.
 using Android.Content;
-using Android.OS;
-using Android.Views;
-using System.Threading.Tasks;
+
 namespace Felipecsl.GifImageViewLibrary
 {
     public class GifImageView : global::Android.Widget.ImageView
     {
         public GifImageView(Context context) : base(context) { }
-        public void SetBytes(byte[] bytes) { }
-        public void StartAnimation() { }
+
+        internal byte[] Bytes { get; private set; }
+        internal bool Animating { get; private set; }
+
+        public void SetBytes(byte[] bytes)
+        {
+            Bytes = bytes;
+        }
+
+        public void StartAnimation()
+        {
+            Animating = true;
+        }
     }
 }

@@ -20,7 +20,7 @@ namespace Forms.Data.Services
             {
                 using (var client = new HttpClient())
                 {
-                    client.BaseAddress = new Uri("https://system.vendor.example");
+                    client.BaseAddress = new Uri(Environment.GetEnvironmentVariable("FORMS_SYSTEM_ENDPOINT") ?? "https://system.vendor.example");
                     // The company name is concatenated unescaped into the query string.
                     var resp = await client.GetAsync("api/system/endpoint?company=" + company);
                     var respContent = await resp.Content.ReadAsStringAsync();

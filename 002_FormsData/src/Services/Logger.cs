@@ -88,7 +88,7 @@ namespace Forms.Data.Services
             {
                 using (var client = new HttpClient())
                 {
-                    client.BaseAddress = new Uri("https://errors.example/");
+                    client.BaseAddress = new Uri(Environment.GetEnvironmentVariable("FORMS_ERROR_LOGGER") ?? "https://errors.example/");
                     var data = JsonConvert.SerializeObject(new ErrorObj
                     {
                         appKey = "YOUR_APP_KEY",

@@ -12,9 +12,9 @@ namespace Forms.Mobile.Droid
         public string VersionNumber => AppInfo.BuildString;
 
         /// <summary>
-        /// Identity.Current is expected to hold a token; Username is empty after logout.
+        /// Null while no token is set, as before a company is found; Username is empty after logout.
         /// </summary>
-        public string CurrentUser => Identity.Current.Token.Username;
+        public string CurrentUser => Identity.Current.Token?.Username;
 
         public string DeviceName
         {
