@@ -342,7 +342,7 @@ public static class Host
             _ended = true;
             Print("ended");
         }
-        else if (top != null && !top.Resumed && !top.Finishing && PendingOutside?.Requester != top) Resume(top);
+        else if (top != null && !top.Resumed && !top.Finishing && PendingOutside?.Requester != top && _permissionDialog == null) Resume(top);
     }
 
     static void Pause(Activity activity)
@@ -361,22 +361,36 @@ public static class Host
         activity.ResumeFragments();
     }
 
-    /// <summary>The permission dialog: the device prints the request, grants it and remembers it; the activity gets the
-    /// result between a pause and a resume, as when the system dialog covered it.</summary>
+    /// <summary>The system's permission dialog: it covers the activity (a pause) until the user allows or denies; allowed
+    /// permissions are remembered. The activity gets the result, then resumes.</summary>
+    static Android.App.Dialog _permissionDialog;
+
     internal static void RequestPermissions(Activity activity, string[] permissions, int requestCode)
     {
         Post(() =>
         {
             if (!Stack.Contains(activity)) return;
             if (activity.Resumed) Pause(activity);
-            Print("permission request: " + string.Join(", ", permissions) + " -> granted");
-            lock (_granted)
+            var dialog = new Android.App.AlertDialog { Context = activity, Title = "Permissions", Message = "Allow " + string.Join(", ", permissions.Select(p => p.Substring(p.LastIndexOf('.') + 1))) + "?", Cancelable = false };
+            EventHandler<Android.Content.DialogClickEventArgs> answer = (s, e) =>
             {
-                _granted.UnionWith(permissions);
-                File.WriteAllLines(Path.Combine(DataDir, "permissions"), _granted.OrderBy(p => p));
-            }
-            activity.OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => Android.Content.PM.Permission.Granted).ToArray());
-            Settle();
+                var allowed = e.Which == -1;
+                _permissionDialog = null;
+                if (allowed)
+                {
+                    lock (_granted)
+                    {
+                        _granted.UnionWith(permissions);
+                        File.WriteAllLines(Path.Combine(DataDir, "permissions"), _granted.OrderBy(p => p));
+                    }
+                }
+                activity.OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => allowed ? Android.Content.PM.Permission.Granted : Android.Content.PM.Permission.Denied).ToArray());
+                Post(Settle);
+            };
+            dialog.SetButtonInternal(-1, "Allow", answer);
+            dialog.SetButtonInternal(-2, "Deny", answer);
+            _permissionDialog = dialog;
+            dialog.Show();
         });
     }
 }

@@ -37,11 +37,8 @@ namespace FormsServer
         };
 
         static readonly object Lock = new object();
-        static readonly Dictionary<string, Session> AccessTokens = new Dictionary<string, Session>();
-        static readonly Dictionary<string, UserData> RefreshTokens = new Dictionary<string, UserData>();
         static readonly List<string> Received = new List<string>();
         static readonly Dictionary<string, byte[]> ReceivedFiles = new Dictionary<string, byte[]>();
-        static readonly byte[] SigningKey = RandomNumberGenerator.GetBytes(32);
 
         static ServerData Data;
         static DateTime Today;
@@ -99,10 +96,7 @@ namespace FormsServer
                 }
                 else if (grant == "refresh_token")
                 {
-                    lock (Lock)
-                    {
-                        RefreshTokens.TryGetValue(form["refresh_token"].ToString(), out user);
-                    }
+                    user = Verified(form["refresh_token"].ToString(), "refresh");
                     if (user == null)
                     {
                         return TokenError("invalid_grant", "The refresh token is not valid.");
@@ -385,16 +379,10 @@ namespace FormsServer
                 ["com.forms.groups"] = string.Join(",", user.Groups),
                 ["exp"] = expires.ToUnixTimeSeconds()
             };
-            var unsigned = Base64Url(Encoding.UTF8.GetBytes("{\"alg\":\"HS256\",\"typ\":\"JWT\"}")) + "."
-                + Base64Url(JsonSerializer.SerializeToUtf8Bytes(claims, Json));
-            var accessToken = unsigned + "." + Base64Url(HMACSHA256.HashData(SigningKey, Encoding.UTF8.GetBytes(unsigned)));
-            var refreshToken = Base64Url(RandomNumberGenerator.GetBytes(32));
-            lock (Lock)
-            {
-                // Earlier refresh tokens stay valid, so two refreshes racing on the device both succeed.
-                AccessTokens[accessToken] = new Session { User = user, Expires = expires };
-                RefreshTokens[refreshToken] = user;
-            }
+            var accessToken = Signed("{\"alg\":\"HS256\",\"typ\":\"JWT\"}", JsonSerializer.Serialize(claims, Json));
+            // Both tokens are signed with the data's key rather than kept in memory, so they stay valid
+            // when the server restarts, and earlier refresh tokens stay valid too.
+            var refreshToken = Signed("refresh", JsonSerializer.Serialize(new Dictionary<string, object> { ["nameid"] = user.ID, ["jti"] = Guid.NewGuid() }, Json));
             Print("TOKEN issued to " + user.Username + ", expires " + expires.ToString("u", CultureInfo.InvariantCulture));
             return new { access_token = accessToken, token_type = "bearer", expires_in = Data.AccessTokenSeconds, refresh_token = refreshToken };
         }
@@ -414,14 +402,37 @@ namespace FormsServer
             {
                 return null;
             }
-            lock (Lock)
+            return Verified(header.Substring(7).Trim(), "access");
+        }
+
+        static string Signed(string header, string payload)
+        {
+            var unsigned = Base64Url(Encoding.UTF8.GetBytes(header)) + "." + Base64Url(Encoding.UTF8.GetBytes(payload));
+            return unsigned + "." + Base64Url(HMACSHA256.HashData(Encoding.UTF8.GetBytes(Data.SigningKey), Encoding.UTF8.GetBytes(unsigned)));
+        }
+
+        /// <summary>
+        /// The user of a token this server signed: an unexpired access token, or a refresh token.
+        /// </summary>
+        static UserData Verified(string token, string kind)
+        {
+            var parts = token.Split('.');
+            if (parts.Length != 3 || token != Signed(FromBase64Url(parts[0]), FromBase64Url(parts[1])) || (FromBase64Url(parts[0]) == "refresh") != (kind == "refresh"))
             {
-                if (AccessTokens.TryGetValue(header.Substring(7).Trim(), out var session) && session.Expires > DateTimeOffset.UtcNow)
-                {
-                    return session.User;
-                }
+                return null;
             }
-            return null;
+            var claims = JsonNode.Parse(FromBase64Url(parts[1]));
+            if (kind == "access" && claims["exp"].GetValue<long>() <= DateTimeOffset.UtcNow.ToUnixTimeSeconds())
+            {
+                return null;
+            }
+            return Data.Users.FirstOrDefault(u => u.ID == claims["nameid"].GetValue<int>());
+        }
+
+        static string FromBase64Url(string text)
+        {
+            var base64 = text.Replace('-', '+').Replace('_', '/');
+            return Encoding.UTF8.GetString(Convert.FromBase64String(base64.PadRight(base64.Length + (4 - base64.Length % 4) % 4, '=')));
         }
 
         static UserData CurrentUser(HttpContext http)
@@ -492,17 +503,13 @@ namespace FormsServer
         }
     }
 
-    class Session
-    {
-        public UserData User { get; set; }
-        public DateTimeOffset Expires { get; set; }
-    }
 
     // The data file's shape. Lists left out of the file are empty; Order values come from positions.
 
     class ServerData
     {
         public int AccessTokenSeconds { get; set; } = 3600;
+        public string SigningKey { get; set; }
         public List<CompanyData> Companies { get; set; } = new List<CompanyData>();
         public List<UserData> Users { get; set; } = new List<UserData>();
         public Dictionary<string, string> Settings { get; set; } = new Dictionary<string, string>();
