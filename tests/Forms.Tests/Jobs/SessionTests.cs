@@ -1,0 +1,206 @@
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using SQLite;
+using Xunit;
+
+namespace Forms.Tests.Jobs
+{
+    public class SessionTests
+    {
+        [Fact]
+        public void FindCompanyShowsItsNameAndAnUnknownOneShowsTheError()
+        {
+            using (var server = new Server())
+            using (var device = new Device(server))
+            {
+                device.Send("type company nosuch");
+                device.Send("tap login_accept");
+                var screen = device.ScreenWith("company_error");
+                Assert.DoesNotContain("progress", screen);
+
+                device.Send("type company acme");
+                device.Send("action company");
+
+                Assert.Contains("company_name TextView \"Acme\"", device.ScreenWith("login_layout"));
+            }
+        }
+
+        [Fact]
+        public void LogInSavesTheTokenAndAWrongPasswordStaysOnTheLoginStep()
+        {
+            using (var server = new Server())
+            using (var device = new Device(server))
+            {
+                device.LogIn(password: "wrong");
+                device.Send("wait");
+                Assert.Contains("login_layout", device.ScreenWith("LoginActivity"));
+
+                device.Send("type password alice123");
+                device.Send("tap login");
+                device.ScreenWith("Allow");
+                device.Send("press Allow");
+
+                device.ScreenWith("MainActivity");
+                var saved = JObject.Parse((string)JObject.Parse(File.ReadAllText(Path.Combine(device.Data, "shared_prefs", "TOKEN.json")))["auth_token"]);
+                Assert.Equal("alice", (string)saved["Username"]);
+                Assert.StartsWith("ey", (string)saved["AccessToken"]);
+            }
+        }
+
+        [Fact]
+        public void LoadingRegistersTheDeviceAndSyncsAndAServerDownOffersRetry()
+        {
+            using (var server = new Server())
+            using (var device = new Device(server))
+            {
+                device.LogIn();
+                Assert.Contains("dialog: \"Permissions\"", device.ScreenWith("LoadingActivity"));
+                server.Stop();
+                device.Send("press Allow");
+
+                Assert.Contains("[Retry] [Logout]", device.ScreenWith("Failed to load"));
+                Assert.True(new SQLiteConnection(device.Database).Table<Forms.Data.Entities.FormEntity>().Count() == 0);
+
+                server.Start();
+                device.Send("press Retry");
+
+                Assert.Contains("toolbar Toolbar \"Acme Forms\" \"Inspections and jobs\"", device.ScreenWith("MainActivity"));
+                Assert.Contains("\"Token\":", server.Output.Split('\n').Single(s => s.StartsWith("RECEIVED api/user/deviceinfo")));
+                Assert.Contains("\"AppVersion\":\"1.0\"", server.Output);
+                using (var db = new SQLiteConnection(device.Database))
+                {
+                    Assert.Equal(7, db.Table<Forms.Data.Entities.FormEntity>().Count());
+                    Assert.Equal(2, db.Table<Forms.Data.Entities.JobEntity>().Count());
+                    Assert.True(db.Table<Forms.Common.Navigation.NavigationItemModel>().Count() > 0);
+                    Assert.True(db.Table<Forms.Common.Collections.CollectionItemModel>().Count() > 0);
+                }
+            }
+        }
+
+        [Fact]
+        public void ResumeRefreshesTheTokenAndARefusedRefreshLogsOutKeepingTheCompany()
+        {
+            using (var server = new Server())
+            using (var device = new Device(server))
+            {
+                device.LogIn();
+                device.ScreenWith("Allow");
+                device.Send("press Allow");
+                device.ScreenWith("MainActivity");
+                device.Quit();
+
+                device.Start();
+                device.ScreenWith("MainActivity");
+                Assert.Equal(2, server.Count("TOKEN issued to alice"));
+                device.Quit();
+
+                server.Stop();
+                server.Start(data => data.Replace("stand-in signing key", "another key"));
+                device.Start();
+
+                var screen = device.ScreenWith("login_layout");
+                Assert.Contains("company_name TextView \"Acme\"", screen);
+                Assert.Contains("username EditText \"\"", screen);
+            }
+        }
+
+        [Fact]
+        public void ChangeCompanyClearsTheDataAndShowsTheCompanyStep()
+        {
+            using (var server = new Server())
+            using (var device = new Device(server))
+            {
+                device.LogIn();
+                device.ScreenWith("Allow");
+                device.Send("press Allow");
+                device.ScreenWith("MainActivity");
+                device.Send("menu menu_logout");
+                device.ScreenWith("change_company");
+
+                device.Send("tap change_company");
+                device.Send("press Continue");
+
+                Assert.Contains("company EditText", device.ScreenWith("company_layout"));
+                Assert.Equal(0, new SQLiteConnection(device.Database).Table<Forms.Data.Entities.FormEntity>().Count());
+                Assert.DoesNotContain("Acme", File.ReadAllText(Path.Combine(device.Data, "shared_prefs", "TOKEN.json")));
+            }
+        }
+
+        [Fact]
+        public void AnExpiredAccessTokenIsRenewedOnResumeOrRefusedToTheLogin()
+        {
+            using (var server = new Server(data => data.Replace("\"AccessTokenSeconds\": 3600", "\"AccessTokenSeconds\": 2")))
+            using (var device = new Device(server))
+            {
+                device.LogIn();
+                device.ScreenWith("Allow");
+                device.Send("press Allow");
+                device.ScreenWith("MainActivity");
+                System.Threading.Thread.Sleep(2500);
+
+                device.Send("menu joblist");
+                device.ScreenWith("JobListActivity");
+                Assert.Equal(2, server.Count("TOKEN issued to alice"));
+
+                server.Stop();
+                server.Start(data => data.Replace("stand-in signing key", "another key"));
+                System.Threading.Thread.Sleep(2500);
+                device.Send("back");
+
+                Assert.Contains("login_layout", device.ScreenWith("LoginActivity"));
+            }
+        }
+
+        [Fact]
+        public void ManualSyncSyncsAndClosesAndWithoutNetworkItSaysSo()
+        {
+            using (var server = new Server())
+            using (var device = new Device(server))
+            {
+                device.LogIn();
+                device.ScreenWith("Allow");
+                device.Send("press Allow");
+                device.ScreenWith("MainActivity");
+
+                device.Send("menu sync");
+
+                device.ScreenWith("MainActivity");
+                Assert.Equal(2, server.Count("SENT api/navigation"));
+
+                device.Send("network off");
+                device.Send("menu sync");
+                var screen = device.ScreenWith("toast");
+                Assert.Contains("toast: \"No internet connection.\"", screen);
+                Assert.Contains("syncButton Button", screen);
+            }
+        }
+
+        [Fact]
+        public void ErrorsGoToTheLoggerOrWhenItIsDownToTheLogsTable()
+        {
+            using (var server = new Server())
+            {
+                using (var device = new Device(server))
+                {
+                    device.Send("type company nosuch");
+                    device.Send("action company");
+                    device.ScreenWith("company_error");
+                    Assert.Contains("RECEIVED ErrorLogger.svc/log {\"appKey\":\"YOUR_APP_KEY\",\"message\":\"Failed to find company\"", server.Output);
+                }
+
+                using (var device = new Device(server, "http://127.0.0.1:9/"))
+                {
+                    device.Send("type company nosuch");
+                    device.Send("action company");
+                    device.ScreenWith("company_error");
+
+                    using (var db = new SQLiteConnection(device.Database))
+                    {
+                        Assert.Contains("Failed to find company", db.QueryScalars<string>("SELECT Message FROM LogModel"));
+                    }
+                }
+            }
+        }
+    }
+}
