@@ -45,6 +45,8 @@ namespace Forms.Tests.Jobs
                 var saved = JObject.Parse((string)JObject.Parse(File.ReadAllText(Path.Combine(device.Data, "shared_prefs", "TOKEN.json")))["auth_token"]);
                 Assert.Equal("alice", (string)saved["Username"]);
                 Assert.StartsWith("ey", (string)saved["AccessToken"]);
+                Assert.Equal(new[] { 5, 6 }, saved["Groups"].ToObject<int[]>());
+                Assert.Equal(new[] { "user", "live_view" }, saved["Roles"].ToObject<string[]>());
             }
         }
 
@@ -60,7 +62,11 @@ namespace Forms.Tests.Jobs
                 device.Send("press Allow");
 
                 Assert.Contains("[Retry] [Logout]", device.ScreenWith("Failed to load"));
-                Assert.True(new SQLiteConnection(device.Database).Table<Forms.Data.Entities.FormEntity>().Count() == 0);
+                using (var db = new SQLiteConnection(device.Database, true))
+                {
+                    Assert.Equal(0, db.Table<Forms.Data.Entities.FormEntity>().Count());
+                    Assert.Equal(System.DateTime.MinValue, db.Table<Forms.Data.Entities.Models.ControlModel>().Single().LastSyncDate);
+                }
 
                 server.Start();
                 device.Send("press Retry");
@@ -68,8 +74,12 @@ namespace Forms.Tests.Jobs
                 Assert.Contains("toolbar Toolbar \"Acme Forms\" \"Inspections and jobs\"", device.ScreenWith("MainActivity"));
                 Assert.Contains("\"Token\":", server.Output.Split('\n').Single(s => s.StartsWith("RECEIVED api/user/deviceinfo")));
                 Assert.Contains("\"AppVersion\":\"1.0\"", server.Output);
-                using (var db = new SQLiteConnection(device.Database))
+                var steps = new[] { "RECEIVED api/job/records", "SENT api/navigation", "SENT api/forms", "SENT api/job to", "SENT api/collection/lists" };
+                var lines = server.Output.Split('\n').ToList();
+                Assert.Equal(steps, steps.OrderBy(o => lines.FindIndex(l => l.StartsWith(o))));
+                using (var db = new SQLiteConnection(device.Database, true))
                 {
+                    Assert.True(db.Table<Forms.Data.Entities.Models.ControlModel>().Single().LastSyncDate > System.DateTime.Today);
                     Assert.Equal(7, db.Table<Forms.Data.Entities.FormEntity>().Count());
                     Assert.Equal(2, db.Table<Forms.Data.Entities.JobEntity>().Count());
                     Assert.True(db.Table<Forms.Common.Navigation.NavigationItemModel>().Count() > 0);
