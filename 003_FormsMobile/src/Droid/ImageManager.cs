@@ -1,3 +1,4 @@
+using Android.App;
 using Android.Content;
 using Android.Graphics;
 using Android.Net;
@@ -35,6 +36,19 @@ namespace Forms.Mobile.Droid
             // timestamp keeps them sortable, e.g. "<32 hex>_20240101_120000.jpg".
             File file = new File(path.AbsolutePath, $"{Guid.NewGuid().ToString("N")}_{DateTime.Now.ToString("yyyyMMdd_HHmmss")}.jpg");
             file.CreateNewFile();
+            return file;
+        }
+
+        /// <summary>
+        /// Starts the camera on a new image file, which it fills when the activity's result is OK.
+        /// </summary>
+        public static File Capture(Activity activity, IFileHelper fileHelper)
+        {
+            var file = NewImageFile(activity, fileHelper);
+
+            var intent = new Intent(MediaStore.ActionImageCapture);
+            intent.PutExtra(MediaStore.ExtraOutput, FileProvider.GetUriForFile(activity, activity.PackageName + ".fileprovider", file));
+            activity.StartActivityForResult(intent, 1);
             return file;
         }
     }

@@ -32,7 +32,7 @@ namespace Forms.Tests.Jobs
             using (var server = new Server())
             using (var device = new Device(server))
             {
-                device.LogIn(password: "wrong");
+                device.EnterLogIn(password: "wrong");
                 device.Send("wait");
                 Assert.Contains("login_layout", device.ScreenWith("LoginActivity"));
 
@@ -56,7 +56,7 @@ namespace Forms.Tests.Jobs
             using (var server = new Server())
             using (var device = new Device(server))
             {
-                device.LogIn();
+                device.EnterLogIn();
                 Assert.Contains("dialog: \"Permissions\"", device.ScreenWith("LoadingActivity"));
                 server.Stop();
                 device.Send("press Allow");
@@ -95,9 +95,6 @@ namespace Forms.Tests.Jobs
             using (var device = new Device(server))
             {
                 device.LogIn();
-                device.ScreenWith("Allow");
-                device.Send("press Allow");
-                device.ScreenWith("MainActivity");
                 device.Quit();
 
                 device.Start();
@@ -122,9 +119,6 @@ namespace Forms.Tests.Jobs
             using (var device = new Device(server))
             {
                 device.LogIn();
-                device.ScreenWith("Allow");
-                device.Send("press Allow");
-                device.ScreenWith("MainActivity");
                 device.Send("menu menu_logout");
                 device.ScreenWith("change_company");
 
@@ -144,9 +138,6 @@ namespace Forms.Tests.Jobs
             using (var device = new Device(server))
             {
                 device.LogIn();
-                device.ScreenWith("Allow");
-                device.Send("press Allow");
-                device.ScreenWith("MainActivity");
                 System.Threading.Thread.Sleep(2500);
 
                 device.Send("menu joblist");
@@ -169,9 +160,6 @@ namespace Forms.Tests.Jobs
             using (var device = new Device(server))
             {
                 device.LogIn();
-                device.ScreenWith("Allow");
-                device.Send("press Allow");
-                device.ScreenWith("MainActivity");
 
                 device.Send("menu sync");
 

@@ -4,11 +4,9 @@ using Android.App;
 using Android.Content;
 using Android.Graphics;
 using Android.OS;
-using Android.Provider;
 using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.App;
-using AndroidX.Core.Content;
 using Forms.Data;
 using Xamarin.Forms;
 
@@ -68,11 +66,7 @@ namespace Forms.Mobile.Droid.Activities
                 return;
             }
 
-            _capture = ImageManager.NewImageFile(this, _fileHelper);
-
-            var intent = new Intent(MediaStore.ActionImageCapture);
-            intent.PutExtra(MediaStore.ExtraOutput, FileProvider.GetUriForFile(this, PackageName + ".fileprovider", _capture));
-            StartActivityForResult(intent, 1);
+            _capture = ImageManager.Capture(this, _fileHelper);
         }
 
         protected override void OnActivityResult(int requestCode, [Android.Runtime.GeneratedEnum] Result resultCode, Intent data)

@@ -2,11 +2,9 @@ using Android.App;
 using Android.Content;
 using Android.Graphics;
 using Android.OS;
-using Android.Provider;
 using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.App;
-using AndroidX.Core.Content;
 using Forms.Data;
 using Xamarin.Forms;
 
@@ -38,26 +36,17 @@ namespace Forms.Mobile.Droid.Activities
             var delete = FindViewById(Resource.Id.delete);
             retake.Visibility = editable;
             delete.Visibility = editable;
-            retake.Click += (s, e) => Capture();
+            retake.Click += (s, e) => _capture = ImageManager.Capture(this, _fileHelper);
             delete.Click += (s, e) => Return(true);
 
             if (Intent.GetBooleanExtra("capture", false))
             {
-                Capture();
+                _capture = ImageManager.Capture(this, _fileHelper);
             }
             else
             {
                 FindViewById<ImageView>(Resource.Id.image).SetImageBitmap(BitmapFactory.DecodeFile(_imagePath));
             }
-        }
-
-        private void Capture()
-        {
-            _capture = ImageManager.NewImageFile(this, _fileHelper);
-
-            var intent = new Intent(MediaStore.ActionImageCapture);
-            intent.PutExtra(MediaStore.ExtraOutput, FileProvider.GetUriForFile(this, PackageName + ".fileprovider", _capture));
-            StartActivityForResult(intent, 1);
         }
 
         protected override void OnActivityResult(int requestCode, [Android.Runtime.GeneratedEnum] Result resultCode, Intent data)
