@@ -63,7 +63,8 @@ namespace Android.Widget
         public Android.Text.InputTypes InputType { get; set; }
         public Android.Text.TextUtils.TruncateAt Ellipsize { get; set; }
         public Android.Text.TextPaint Paint { get; } = new Android.Text.TextPaint();
-        public void SetTextColor(Android.Graphics.Color color) { }
+        internal Android.Graphics.Color? TextColor { get; private set; }
+        public void SetTextColor(Android.Graphics.Color color) { TextColor = color; }
         public void SetTextSize(Android.Util.ComplexUnitType unit, float size) { TextSize = size; }
         public void SetTypeface(Android.Graphics.Typeface tf, Android.Graphics.TypefaceStyle style) { Typeface = tf; }
         public void SetMaxLines(int maxLines) { }

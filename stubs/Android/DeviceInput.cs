@@ -66,8 +66,8 @@ internal static class DeviceInput
         if (error != null) throw error;
     }
 
-    /// <summary>Until the main queue, the thread pool and the network have been quiet for 600 ms (longer than the
-    /// app's typing delays); gives up after 30 s.</summary>
+    /// <summary>Until the main queue, the thread pool (queued, finishing or still running work) and the network have been
+    /// quiet for 600 ms (longer than the app's typing delays); gives up after 30 s.</summary>
     static void Wait()
     {
         var total = Stopwatch.StartNew();
@@ -78,8 +78,19 @@ internal static class DeviceInput
             if (total.Elapsed.TotalSeconds > 30) throw new DeviceInputException("still busy after 30 s");
             Thread.Sleep(50);
             long now = ThreadPool.CompletedWorkItemCount;
-            if (now != completed || ThreadPool.PendingWorkItemCount > 0 || Network.InFlight > 0 || Host.Looper.IdleFor.TotalMilliseconds < 50) quiet.Restart();
+            if (now != completed || ThreadPool.PendingWorkItemCount > 0 || BusyWorkers > 0 || Network.InFlight > 0 || Host.Looper.IdleFor.TotalMilliseconds < 50) quiet.Restart();
             completed = now;
+        }
+    }
+
+    /// <summary>The pool's worker threads busy with work now.</summary>
+    static int BusyWorkers
+    {
+        get
+        {
+            ThreadPool.GetMaxThreads(out var max, out _);
+            ThreadPool.GetAvailableThreads(out var available, out _);
+            return max - available;
         }
     }
 
@@ -89,7 +100,7 @@ internal static class DeviceInput
         switch (command)
         {
             case "screen": Host.Print(Screen.Render()); break;
-            case "tap": Click(Find<View>(first, second.Length > 0 ? Number(second) : 0, "view"), first); break;
+            case "tap": Click(Clickable(Find<View>(first, second.Length > 0 ? Number(second) : 0, "view")), first); break;
             case "row":
                 var list = Find<RecyclerView>(first, 0, "list");
                 int row = Number(second);
@@ -97,18 +108,18 @@ internal static class DeviceInput
                 Click(list.Holders[row].ItemView, $"row {second}");
                 break;
             case "type":
-                var field = Enabled(Find<EditText>(first, 0, "text field"), first);
+                var field = Enabled(Find<EditText>(first, "text field"), first);
                 field.RequestFocus();
                 field.Text = second;
                 break;
-            case "action": Find<EditText>(rest, 0, "text field").RaiseEditorAction(); break;
-            case "check": Click(Find<CompoundButton>(rest, 0, "check box"), rest); break;
+            case "action": Find<EditText>(rest, "text field").RaiseEditorAction(); break;
+            case "check": Click(Find<CompoundButton>(rest, "check box"), rest); break;
             case "select":
-                var spinner = Enabled(Find<Spinner>(first, 0, "spinner"), first);
+                var spinner = Enabled(Find<Spinner>(first, "spinner"), first);
                 var item = Enumerable.Range(0, spinner.Count).Where(i => spinner.ItemText(i) == second).DefaultIfEmpty(-1).First();
                 spinner.Pick(item >= 0 ? item : throw new DeviceInputException($"{first} has no item \"{second}\""));
                 break;
-            case "seek": Enabled(Find<SeekBar>(first, 0, "seek bar"), first).Drag(Number(second)); break;
+            case "seek": Enabled(Find<SeekBar>(first, "seek bar"), first).Drag(Number(second)); break;
             case "press": Press(rest); break;
             case "date":
                 var datePicker = Current.Dialogs.LastOrDefault() as DatePickerDialog ?? throw new DeviceInputException("no date picker is open");
@@ -175,9 +186,27 @@ internal static class DeviceInput
         return view as T ?? throw new DeviceInputException($"{name} is not a {what}");
     }
 
+    /// <summary>The view named ID (the first one on screen) or ID:N (the N-th one, from 0).</summary>
+    static T Find<T>(string name, string what) where T : View
+    {
+        int colon = name.LastIndexOf(':');
+        return colon < 0 ? Find<T>(name, 0, what) : Find<T>(name.Substring(0, colon), Number(name.Substring(colon + 1)), what);
+    }
+
     static T Enabled<T>(T view, string name) where T : View => view.Enabled ? view : throw new DeviceInputException($"{name} is disabled");
 
     static void Click(View view, string name) => Enabled(view, name).PerformClick();
+
+    /// <summary>Where a tap lands: a button or text field takes it; another view with no click handler passes it up to
+    /// the nearest parent that has one (if any).</summary>
+    static View Clickable(View view)
+    {
+        for (var v = view; v != null; v = v.Parent as View)
+        {
+            if (v.HasClickHandler || v is Button || v is EditText) return v;
+        }
+        return view;
+    }
 
     /// <summary>A button of the open dialog by its text; with no dialog, a button on screen by its text.</summary>
     static void Press(string text)
@@ -349,6 +378,9 @@ internal static class Screen
                 foreach (var tab in tabs.Tabs) state.Append(" [").Append(tab.Text).Append(']').Append(tab == tabs.Selected ? "*" : "");
                 break;
         }
+        if (view is Android.Gms.Maps.MapView && Android.Gms.Maps.GoogleMap.Of(view) is Android.Gms.Maps.GoogleMap map) state.Append(map.Describe());
+        if (view.BackgroundColor is Android.Graphics.Color bg) state.Append(" bg=").Append(Hex(bg));
+        if ((view as TextView)?.TextColor is Android.Graphics.Color fg) state.Append(" text=").Append(Hex(fg));
         if (id == null && state.Length == 0) return null;
         if (!view.Enabled) state.Append(" disabled");
         return (id != null ? id + " " : "") + view.GetType().Name + state;
@@ -364,6 +396,9 @@ internal static class Screen
         sb.Append('\n');
         if (dialog.ContentView != null) Tree(sb, dialog.ContentView, 1);
     }
+
+    /// <summary>#rrggbb, or #aarrggbb when not opaque.</summary>
+    static string Hex(Android.Graphics.Color c) => c.A == 255 ? $"#{c.R:x2}{c.G:x2}{c.B:x2}" : $"#{c.A:x2}{c.R:x2}{c.G:x2}{c.B:x2}";
 
     static string Q(string text) => " \"" + (text ?? "").Replace("\r", "").Replace("\n", "\\n") + "\"";
 }

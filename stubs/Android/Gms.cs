@@ -160,10 +160,27 @@ namespace Android.Gms.Maps
         readonly List<Marker> _markers = new List<Marker>();
         IOnMapClickListener _clickListener;
 
-        internal GoogleMap(Func<bool> shown) { Shown = shown; }
+        internal GoogleMap(Func<View> view) { _view = view; }
+
+        // The view of the fragment that shows this map (null before it is created).
+        readonly Func<View> _view;
 
         // Whether the fragment that shows this map is on screen.
-        internal Func<bool> Shown { get; }
+        internal bool Shown() => _view() is View view && StandIn.Main.IsShown(view);
+
+        // Its camera and markers, for the screen: " camera 52,1 zoom 15 marker 52,1".
+        internal string Describe()
+        {
+            var text = $" camera {Point(Camera.Target)} zoom {Camera.Zoom.ToString(System.Globalization.CultureInfo.InvariantCulture)}";
+            foreach (var marker in _markers)
+            {
+                text += " marker " + Point(marker.Position);
+            }
+            return text;
+        }
+
+        static string Point(LatLng point) => point == null ? "none"
+            : point.Latitude.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + point.Longitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
         public event EventHandler<MapClickEventArgs> MapClick;
         public event EventHandler<MarkerClickEventArgs> MarkerClick;
@@ -206,9 +223,9 @@ namespace Android.Gms.Maps
         static readonly List<WeakReference<GoogleMap>> Readied = new List<WeakReference<GoogleMap>>();
 
         // Hands a new map to the callback on the main thread.
-        internal static void Ready(IOnMapReadyCallback callback, Func<bool> shown)
+        internal static void Ready(IOnMapReadyCallback callback, Func<View> view)
         {
-            var map = new GoogleMap(shown);
+            var map = new GoogleMap(view);
             StandIn.Main.Post(() =>
             {
                 lock (Readied)
@@ -221,13 +238,18 @@ namespace Android.Gms.Maps
         }
 
         // The map on screen: the most recently readied one whose fragment is shown.
-        internal static GoogleMap OnScreen()
+        internal static GoogleMap OnScreen() => Find(map => map.Shown());
+
+        // The map shown in that view, if it is ready.
+        internal static GoogleMap Of(View view) => Find(map => map._view() == view);
+
+        static GoogleMap Find(Predicate<GoogleMap> match)
         {
             lock (Readied)
             {
                 for (var i = Readied.Count - 1; i >= 0; i--)
                 {
-                    if (Readied[i].TryGetTarget(out var map) && map.Shown())
+                    if (Readied[i].TryGetTarget(out var map) && match(map))
                     {
                         return map;
                     }
@@ -251,7 +273,7 @@ namespace Android.Gms.Maps
 
         public void GetMapAsync(IOnMapReadyCallback callback)
         {
-            GoogleMap.Ready(callback, () => StandIn.Main.IsShown(View));
+            GoogleMap.Ready(callback, () => View);
         }
     }
 
@@ -271,7 +293,7 @@ namespace Android.Gms.Maps
             _attached = true;
             foreach (var callback in _waiting)
             {
-                GoogleMap.Ready(callback, () => StandIn.Main.IsShown(View));
+                GoogleMap.Ready(callback, () => View);
             }
             _waiting.Clear();
         }
@@ -280,7 +302,7 @@ namespace Android.Gms.Maps
         {
             if (_attached)
             {
-                GoogleMap.Ready(callback, () => StandIn.Main.IsShown(View));
+                GoogleMap.Ready(callback, () => View);
             }
             else
             {

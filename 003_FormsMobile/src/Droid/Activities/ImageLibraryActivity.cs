@@ -90,7 +90,7 @@ namespace Forms.Mobile.Droid.Activities
 
             foreach (var image in _images)
             {
-                var view = new ImageView(this);
+                var view = new ImageView(this) { Id = Resource.Id.image };
                 view.SetImageBitmap(BitmapFactory.DecodeFile(image));
 
                 if (_editable)
