@@ -53,6 +53,10 @@ namespace Android.OS
         public void PutInt(string key, int value) => _values[key] = value;
         public void PutString(string key, string value) => _values[key] = value;
         public void PutBoolean(string key, bool value) => _values[key] = value;
+        public void PutAll(Bundle bundle)
+        {
+            foreach (var v in bundle._values) _values[v.Key] = v.Value;
+        }
         public int GetInt(string key, int defaultValue) => _values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public string GetString(string key) => _values.TryGetValue(key, out var v) ? v as string : null;
         public bool GetBoolean(string key, bool defaultValue) => _values.TryGetValue(key, out var v) && v is bool b ? b : defaultValue;
@@ -130,6 +134,11 @@ namespace Android.Content
             return this;
         }
         object Get(string name) => _extras?.Get(name);
+        public Intent PutExtras(Bundle extras)
+        {
+            (_extras ??= new Bundle()).PutAll(extras);
+            return this;
+        }
         public Intent PutExtra(string name, string value) => Put(name, value);
         public Intent PutExtra(string name, string[] value) => Put(name, value?.ToArray());
         public Intent PutExtra(string name, int value) => Put(name, value);

@@ -211,6 +211,7 @@ namespace AndroidX.Fragment.App
         public virtual void OnResume() { }
         public virtual void OnActivityResult(int requestCode, [Android.Runtime.GeneratedEnum] Android.App.Result resultCode, Intent data) { }
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
+        public void StartActivity(Intent intent) => StandIn.Host.StartActivity(Activity, intent, -1, null);
         public void StartActivityForResult(Intent intent, int requestCode) => StandIn.Host.StartActivity(Activity, intent, requestCode, this);
         public AndroidX.Activity.Result.ActivityResultLauncher RegisterForActivityResult(AndroidX.Activity.Result.Contract.ActivityResultContract contract, AndroidX.Activity.Result.IActivityResultCallback callback) =>
             new StandIn.ResultLauncher { Fragment = this, Callback = callback };

@@ -185,7 +185,8 @@ namespace Forms.Data.Entities
                 // The display form is taken from the workflow of the first row only, and only from
                 // a workflow item flagged Display. If there is none, the runs are returned without
                 // summary items.
-                var workflow = await _database.Table<WorkflowItemModel>().Where(w => w.WorkflowID == subs[0].FormID && w.Display).FirstOrDefaultAsync();
+                var workflowID = subs[0].FormID;
+                var workflow = await _database.Table<WorkflowItemModel>().Where(w => w.WorkflowID == workflowID && w.Display).FirstOrDefaultAsync();
 
                 if (workflow != null)
                 {
@@ -216,10 +217,10 @@ namespace Forms.Data.Entities
 
                     foreach (var sub in subs)
                     {
-                        sub.DisplayItems = dis.ToList();
+                        sub.DisplayItems = dis.Select(d => new DisplayItem { QuestionID = d.QuestionID, FormTypeID = d.FormTypeID }).ToList();
                         // The values shown for a run come from one submission of the display form
                         // within that run (LIMIT 1).
-                        var displaySubmissionID = await _database.QueryAsync<Guid>(@"SELECT 
+                        var displaySubmissionID = (await _database.QueryScalarsAsync<Guid>(@"SELECT 
                                 s.SubmissionID
                             FROM
                                 SubmissionModel s
@@ -231,7 +232,7 @@ namespace Forms.Data.Entities
                             AND
                                 s.FormID = ?
                             LIMIT 1
-                            ", sub.SubmissionID, workflow.FormID);
+                            ", sub.SubmissionID, workflow.FormID)).FirstOrDefault();
 
                         foreach (var di in sub.DisplayItems)
                         {
@@ -377,7 +378,8 @@ namespace Forms.Data.Entities
 
             if(subs.Any())
             {
-                var workflow = await _database.Table<WorkflowItemModel>().Where(w => w.WorkflowID == subs[0].FormID && w.Display).FirstOrDefaultAsync();
+                var workflowID = subs[0].FormID;
+                var workflow = await _database.Table<WorkflowItemModel>().Where(w => w.WorkflowID == workflowID && w.Display).FirstOrDefaultAsync();
 
                 if(workflow != null)
                 {
@@ -409,8 +411,8 @@ namespace Forms.Data.Entities
 
                     foreach (var sub in subs)
                     {
-                        sub.DisplayItems = dis.ToList();
-                        var displaySubmissionID = await _database.QueryAsync<Guid>(@"SELECT 
+                        sub.DisplayItems = dis.Select(d => new DisplayItem { QuestionID = d.QuestionID, FormTypeID = d.FormTypeID }).ToList();
+                        var displaySubmissionID = (await _database.QueryScalarsAsync<Guid>(@"SELECT 
                                 s.SubmissionID
                             FROM
                                 SubmissionModel s
@@ -422,7 +424,7 @@ namespace Forms.Data.Entities
                             AND
                                 s.FormID = ?
                             LIMIT 1
-                            ", sub.SubmissionID, workflow.FormID);
+                            ", sub.SubmissionID, workflow.FormID)).FirstOrDefault();
 
                         foreach (var di in sub.DisplayItems)
                         {

@@ -247,9 +247,11 @@ namespace Forms.Mobile.Droid
                 var noMenuItems = await _menuAdapter.LoadAsync();
                 FindViewById(Resource.Id.llLibrary).Visibility = noMenuItems ? Android.Views.ViewStates.Gone : Android.Views.ViewStates.Visible;
 
-                // In a sub-menu _recentSubmissions is null, so this throws and the job badge is
-                // not updated there.
-                await _recentSubmissions.LoadAsync();
+                // Recent submissions show on the root menu only (null in a sub-menu).
+                if (_recentSubmissions != null)
+                {
+                    await _recentSubmissions.LoadAsync();
+                }
 
                 var jobCount = await JobEntity.GetJobsForUserAsync();
                 // The job badge lives in the joblist item's action view.

@@ -134,11 +134,11 @@ namespace Forms.Tests.Jobs
         [Fact]
         public void AnExpiredAccessTokenIsRenewedOnResumeOrRefusedToTheLogin()
         {
-            using (var server = new Server(data => data.Replace("\"AccessTokenSeconds\": 3600", "\"AccessTokenSeconds\": 2")))
+            using (var server = new Server(data => data.Replace("\"AccessTokenSeconds\": 3600", "\"AccessTokenSeconds\": 6")))
             using (var device = new Device(server))
             {
                 device.LogIn();
-                System.Threading.Thread.Sleep(2500);
+                System.Threading.Thread.Sleep(6500);
 
                 device.Send("menu joblist");
                 device.ScreenWith("JobListActivity");
@@ -146,7 +146,7 @@ namespace Forms.Tests.Jobs
 
                 server.Stop();
                 server.Start(data => data.Replace("stand-in signing key", "another key"));
-                System.Threading.Thread.Sleep(2500);
+                System.Threading.Thread.Sleep(6500);
                 device.Send("back");
 
                 Assert.Contains("login_layout", device.ScreenWith("LoginActivity"));

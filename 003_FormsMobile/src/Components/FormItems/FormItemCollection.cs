@@ -365,10 +365,10 @@ namespace Forms.Mobile.Components.FormItems
 
             if (submission != null)
             {
-                // Option states are grouped by question id and only the one with the highest
-                // OptionStateID is kept. For example, states 4 and 9 leave 9. ToDictionary throws
-                // if two kept states share an Option. Null OptionStates passes null on.
-                input.LoadOptionState(submission.OptionStates?.GroupBy(g => g.QuestionID)
+                // Option states are grouped by option and only the one with the highest
+                // OptionStateID of each is kept. For example, states 4 and 9 of one option leave 9.
+                // Null OptionStates passes null on.
+                input.LoadOptionState(submission.OptionStates?.GroupBy(g => g.Option)
                     .Select(s => s.OrderBy(o => o.OptionStateID).Last()).ToDictionary(k => k.Option, v => v.Value));
             }
             return input;

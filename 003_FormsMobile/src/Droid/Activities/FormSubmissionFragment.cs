@@ -79,8 +79,8 @@ namespace Forms.Mobile.Droid.Activities
                  }
 
                  // The existing-submission path sends SubmissionID, but it never sends the
-                 // workflow flags, and it always uses request code 1, so OnActivityResult never
-                 // links an edited submission.
+                 // workflow flags. It uses request code 1: the submission is already linked, so
+                 // OnActivityResult only unlinks it when it is deleted.
                  fillActivity.PutExtra("SubmissionID", e.NavigationItem.SubmissionID.ToString());
                  fillActivity.PutExtra("Title", this._title);
                  fillActivity.PutExtra("Description", _description);
@@ -154,16 +154,16 @@ namespace Forms.Mobile.Droid.Activities
                 // Every OK result must carry an SID extra holding a GUID; Guid.Parse throws when
                 // it is missing or malformed.
                 var submissionID = Guid.Parse(data.GetStringExtra("SID"));
-                if (requestCode == 2 && this._worflowSubmission != null)
+                if (this._worflowSubmission != null)
                 {
                     // Deleted set to true means the form removed the submission, so it is detached
-                    // from the job rather than linked.
+                    // from the job, whichever request opened it; only a new one is linked.
                     var deleted = data.GetBooleanExtra("Deleted", false);
                     if (deleted)
                     {
                         await this.DeleteWorkflowSubmissionItemAsync(submissionID);
                     }
-                    else
+                    else if (requestCode == 2)
                     {
                         await this.CreateWorkflowSubmissionItemAsync(submissionID);
                     }

@@ -152,6 +152,7 @@ namespace Forms.Mobile.Droid.Activities
 			_start.Visibility = Android.Views.ViewStates.Visible;
 			_cancel.Visibility = Android.Views.ViewStates.Visible;
 			_complete.Visibility = Android.Views.ViewStates.Gone;
+			_cancelInProgress.Visibility = Android.Views.ViewStates.Gone;
 			_controls.Visibility = Android.Views.ViewStates.Gone;
 			_statusCancelled.Visibility = Android.Views.ViewStates.Gone;
 			_statusComplete.Visibility = Android.Views.ViewStates.Gone;
@@ -167,6 +168,7 @@ namespace Forms.Mobile.Droid.Activities
 					case Forms.Common.Jobs.JobStates.Started:
 						_start.Visibility = Android.Views.ViewStates.Gone;
 						_complete.Visibility = Android.Views.ViewStates.Visible;
+						_cancelInProgress.Visibility = Android.Views.ViewStates.Visible;
 						_controls.Visibility = Android.Views.ViewStates.Visible;
 						_statusInProgress.Visibility = Android.Views.ViewStates.Visible;
 						break;
@@ -496,8 +498,18 @@ namespace Forms.Mobile.Droid.Activities
 								await _workflowSubmission.SaveAsync();
 							}
 
-							// When no workflow submission exists, _record may be null here, as
-							// SetButtonState allows.
+							// A job never started has no record yet: it is made as
+							// CreateJobWorkflowAsync makes it, then cancelled.
+							if (_record == null)
+							{
+								_record = new JobRecordEntity
+								{
+									ScheduleID = _scheduleID,
+									JobID = _job.JobID,
+									CreatedDate = DateTime.Now,
+								};
+							}
+
 							await _record.UpdateStateAsync(Forms.Common.Jobs.JobStates.Canceled);
 							await _record.SaveAsync();
 

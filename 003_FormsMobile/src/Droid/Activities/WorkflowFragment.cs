@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Android.Content;
 using Android.OS;
 using Android.Views;
 using AndroidX.Fragment.App;
@@ -13,7 +14,8 @@ namespace Forms.Mobile.Droid.Activities
 {
     /// <summary>
     /// The steps of a workflow run. A step opens its submissions, linked to the run, which is
-    /// created on the first step opened; Complete marks the run complete so that it syncs.
+    /// created on the first step opened (where changes are allowed), in the host's LoadFragmenent
+    /// or else in FormSubmissionActivity; Complete marks the run complete so that it syncs.
     /// </summary>
     public class WorkflowFragment : Fragment
     {
@@ -22,6 +24,7 @@ namespace Forms.Mobile.Droid.Activities
         private bool _allowChange;
         private bool _hideDocuments;
         private WorkflowSubmissionModel _workflowSubmission;
+        private Task<WorkflowSubmissionModel> _given = Task.FromResult<WorkflowSubmissionModel>(null);
         private WorkflowAdapter _adapter;
         private IWorkflowListener _workflowListener;
 
@@ -50,7 +53,7 @@ namespace Forms.Mobile.Droid.Activities
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) =>
             inflater.Inflate(Resource.Layout.fragment_workflow, container, false);
 
-        public override async void OnViewCreated(View view, Bundle savedInstanceState)
+        public override void OnViewCreated(View view, Bundle savedInstanceState)
         {
             base.OnViewCreated(view, savedInstanceState);
 
@@ -69,10 +72,11 @@ namespace Forms.Mobile.Droid.Activities
             complete.Visibility = _allowChange ? ViewStates.Visible : ViewStates.Gone;
             complete.Click += async (s, e) => await CompleteAsync();
 
+            // The run the fragment was given is read once; OnResume and the steps wait for it.
             var workflowSubmissionID = Arguments.GetString("WorkflowSubmissionID");
             if (!string.IsNullOrWhiteSpace(workflowSubmissionID))
             {
-                _workflowSubmission = await WorkflowSubmissionModel.GetWorkflowSubmission(Guid.Parse(workflowSubmissionID));
+                _given = WorkflowSubmissionModel.GetWorkflowSubmission(Guid.Parse(workflowSubmissionID));
             }
         }
 
@@ -80,11 +84,13 @@ namespace Forms.Mobile.Droid.Activities
         {
             base.OnResume();
 
+            _workflowSubmission = _workflowSubmission ?? await _given;
             await _adapter.LoadAsync(_formID, _workflowSubmission?.WorkflowSubmissionID);
         }
 
         private async Task OpenStepAsync(WorkflowItemOverviewModel item)
         {
+            _workflowSubmission = _workflowSubmission ?? await _given;
             if (_workflowSubmission == null && _allowChange)
             {
                 _workflowSubmission = new WorkflowSubmissionModel
@@ -103,11 +109,19 @@ namespace Forms.Mobile.Droid.Activities
             bundle.PutInt("FormID", item.FormID);
             bundle.PutInt("NavigationID", _navigationID);
             bundle.PutString("WorkflowSubmissionID", _workflowSubmission?.WorkflowSubmissionID.ToString());
-            bundle.PutBoolean("AllowChange", _allowChange && _workflowSubmission.Complete == null);
+            // Editable while the run exists and is neither complete nor synced.
+            bundle.PutBoolean("AllowChange", _workflowSubmission != null && _workflowSubmission.Complete == null && _workflowSubmission.SyncDate == null);
             bundle.PutBoolean("HideDocuments", _hideDocuments);
             bundle.PutString("Title", item.Description);
 
-            LoadFragmenent?.Invoke(item.Description, "", new FormSubmissionFragment { Arguments = bundle });
+            if (LoadFragmenent != null)
+            {
+                LoadFragmenent(item.Description, "", new FormSubmissionFragment { Arguments = bundle });
+            }
+            else
+            {
+                StartActivity(new Intent(Context, typeof(FormSubmissionActivity)).PutExtras(bundle));
+            }
         }
 
         private async Task CompleteAsync()

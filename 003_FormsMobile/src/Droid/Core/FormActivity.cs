@@ -441,6 +441,9 @@ namespace Forms.Mobile.Droid.Core
         {
             base.OnResume();
 
+            // Location updates removed in OnPause are asked for again, as the form first asks.
+            _locationManager?.RequestLocationUpdates(LocationManager.GpsProvider, 2000, 1, this);
+
             try
             {
                 // Loading happens once per activity instance, so coming back from the camera or a
@@ -567,7 +570,7 @@ namespace Forms.Mobile.Droid.Core
                 var valid = true;
                 if (complete)
                 {
-                    valid = _adapter.Collection.Validate();
+                    valid = _adapter.Collection.Validate(true);
                 }
 
                 if (valid)
@@ -830,7 +833,7 @@ namespace Forms.Mobile.Droid.Core
         {
             base.OnPause();
 
-            // Location updates stop when the screen pauses; they are not restarted on resume.
+            // Location updates stop when the screen pauses; OnResume asks for them again.
             if (_locationManager != null)
             {
                 _locationManager.RemoveUpdates(this);
