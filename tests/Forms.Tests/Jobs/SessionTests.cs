@@ -193,10 +193,14 @@ namespace Forms.Tests.Jobs
                     device.Send("action company");
                     device.ScreenWith("company_error");
 
-                    using (var db = new SQLiteConnection(device.Database))
+                    // The logger stores the entry in a task it does not wait for.
+                    Running.Until(() =>
                     {
-                        Assert.Contains("Failed to find company", db.QueryScalars<string>("SELECT Message FROM LogModel"));
-                    }
+                        using (var db = new SQLiteConnection(device.Database))
+                        {
+                            return db.QueryScalars<string>("SELECT Message FROM LogModel").Contains("Failed to find company");
+                        }
+                    }, 10, "the error was not kept in the Logs table");
                 }
             }
         }
