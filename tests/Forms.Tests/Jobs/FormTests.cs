@@ -9,6 +9,42 @@ namespace Forms.Tests.Jobs
     {
         const int SiteInspection = 2, Measurements = 3;
 
+        /// <summary>
+        /// Signs the signature question on its own screen and accepts it.
+        /// </summary>
+        static void Sign(Device device)
+        {
+            device.Send("tap imageViewPreview");
+            device.ScreenWith("SignatureActivity");
+            device.Send("sign");
+            device.Send("tap acceptButton");
+            device.ScreenWith("FormActivity");
+        }
+
+        /// <summary>
+        /// Takes one photo for the photos question in the image library.
+        /// </summary>
+        static void TakePhoto(Device device)
+        {
+            device.Send("tap imageItemCollection");
+            device.ScreenWith("ImageLibraryActivity");
+            device.Send("tap add");
+            device.Send("photo");
+            device.ScreenWith("image ImageView image");
+            device.Send("tap accept");
+            device.ScreenWith("FormActivity");
+        }
+
+        /// <summary>
+        /// Saves the draft once the typed text is stored and waits for the submissions list.
+        /// </summary>
+        static void Save(Device device)
+        {
+            device.Send("wait");
+            device.Send("tap FormSubmit");
+            device.ScreenWith("FormSubmissionActivity");
+        }
+
         [Fact]
         public void AFormListsItsSubmissionsAndNewOpensAnEmptyOne()
         {
@@ -58,17 +94,8 @@ namespace Forms.Tests.Jobs
                 device.Send("press Leaks");
                 device.Send("press Rubbish");
                 device.Send("seek seekBar1 80");
-                device.Send("tap imageItemCollection");
-                device.ScreenWith("ImageLibraryActivity");
-                device.Send("tap add");
-                device.Send("photo");
-                device.ScreenWith("image ImageView image");
-                device.Send("tap accept");
-                device.ScreenWith("FormActivity");
-                device.Send("tap imageViewPreview");
-                device.ScreenWith("SignatureActivity");
-                device.Send("sign");
-                device.Send("tap acceptButton");
+                TakePhoto(device);
+                Sign(device);
 
                 var screen = device.ScreenWith("FormActivity");
                 Assert.Contains("time TextView \"10:30\"", screen);
@@ -76,9 +103,7 @@ namespace Forms.Tests.Jobs
                 Assert.Contains("Button \"Fair\" text=#f9a825", screen);
                 Assert.Contains("Button \"Poor\" bg=#c62828 text=#ffffff", screen);
                 Assert.Contains("textView56 TextView \"8\"", screen);
-                device.Send("wait");
-                device.Send("tap FormSubmit");
-                device.ScreenWith("FormSubmissionActivity");
+                Save(device);
 
                 var answers = device.Answers();
                 Assert.Equal("Ann", answers[1000]);
@@ -122,9 +147,7 @@ namespace Forms.Tests.Jobs
                 Assert.Contains("total TextView \"12.5\"", screen);
                 Assert.DoesNotContain("Nails", screen);
                 device.Send("check check_box:1");
-                device.Send("wait");
-                device.Send("tap FormSubmit");
-                device.ScreenWith("FormSubmissionActivity");
+                Save(device);
 
                 var answers = device.Answers();
                 Assert.Equal("10", answers[1102]);
@@ -162,9 +185,7 @@ namespace Forms.Tests.Jobs
                 device.Send("tap copyButton");
 
                 Assert.Contains("MapView camera 52.5,1.5 zoom 15 marker 52.5,1.5", device.ScreenWith("FormActivity"));
-                device.Send("wait");
-                device.Send("tap FormSubmit");
-                device.ScreenWith("FormSubmissionActivity");
+                Save(device);
                 Assert.Equal("ABC-1234", device.Answers()[1201]);
                 Assert.Equal("52.5|1.5", device.Answers()[1202]);
             }
@@ -200,9 +221,7 @@ namespace Forms.Tests.Jobs
                 device.Send("check check_box");
                 device.Send("type textView21:1 Loose cable");
                 device.Send("press Fair");
-                device.Send("wait");
-                device.Send("tap FormSubmit");
-                device.ScreenWith("FormSubmissionActivity");
+                Save(device);
 
                 device.Send("row RecyclerView 0");
                 var screen = device.ScreenWith("FormControlList");
@@ -235,11 +254,7 @@ namespace Forms.Tests.Jobs
                 }
 
                 device.Send("location 52.0 1.0");
-                device.Send("tap imageViewPreview");
-                device.ScreenWith("SignatureActivity");
-                device.Send("sign");
-                device.Send("tap acceptButton");
-                device.ScreenWith("FormActivity");
+                Sign(device);
                 device.Send("location 53.0 2.0");
                 device.Send("type textView21 Ann");
                 device.Send("wait");
@@ -265,11 +280,7 @@ namespace Forms.Tests.Jobs
                 device.LogIn();
                 device.NewSubmission(SiteInspection);
                 device.Send("type textView21 Ann");
-                device.Send("tap imageViewPreview");
-                device.ScreenWith("SignatureActivity");
-                device.Send("sign");
-                device.Send("tap acceptButton");
-                device.ScreenWith("FormActivity");
+                Sign(device);
                 device.Send("wait");
                 device.Send("tap FormConfirm");
                 device.ScreenWith("FormSuccess");
@@ -304,18 +315,8 @@ namespace Forms.Tests.Jobs
                 device.LogIn();
                 device.NewSubmission(SiteInspection);
                 device.Send("type textView21 Ann");
-                device.Send("tap imageItemCollection");
-                device.ScreenWith("ImageLibraryActivity");
-                device.Send("tap add");
-                device.Send("photo");
-                device.ScreenWith("image ImageView image");
-                device.Send("tap accept");
-                device.ScreenWith("FormActivity");
-                device.Send("tap imageViewPreview");
-                device.ScreenWith("SignatureActivity");
-                device.Send("sign");
-                device.Send("tap acceptButton");
-                device.ScreenWith("FormActivity");
+                TakePhoto(device);
+                Sign(device);
                 device.Send("wait");
                 device.Send("tap FormConfirm");
                 device.ScreenWith("FormSuccess");
