@@ -87,6 +87,11 @@ namespace Forms.Tests.Jobs
                 Assert.Contains("start Button \"Start\"", screen);
                 Assert.DoesNotContain("cancel_inprogress", screen);
                 Assert.DoesNotContain("statusInProgress", screen);
+
+                device.Send("tab 1");
+                device.ScreenWith("Visit report *");
+                device.Send("row list 0");
+                Assert.DoesNotContain("NewSubmission", device.ScreenWith("FormSubmissionActivity"));
             }
         }
 
