@@ -126,13 +126,7 @@ namespace Forms.Tests.Jobs
                 device.ScreenWith("Visit report *");
                 device.Send("row list 0");
                 device.ScreenWith("FormSubmissionActivity");
-                device.Send("tap NewSubmission");
-                device.ScreenWith("FormControlList");
-                device.Send("type textView21 Fixed the boiler");
-                device.Send("wait");
-                device.Send("tap FormConfirm");
-                device.ScreenWith("FormSuccess");
-                device.Send("tap FormCloseBtn");
+                device.CompleteNewSubmission("Fixed the boiler");
                 device.ScreenWith("Fixed the boiler");
                 device.Send("home");
                 device.ScreenWith("JobActivity");

@@ -7,20 +7,6 @@ namespace Forms.Tests.Jobs
 {
     public class WorkflowTests
     {
-        static void CompleteNewSubmission(Device device, string answer = null)
-        {
-            device.Send("tap NewSubmission");
-            device.ScreenWith("FormControlList");
-            if (answer != null)
-            {
-                device.Send($"type textView21 {answer}");
-                device.Send("wait");
-            }
-            device.Send("tap FormConfirm");
-            device.ScreenWith("FormSuccess");
-            device.Send("tap FormCloseBtn");
-        }
-
         static int Linked(Device device)
         {
             using (var db = new SQLiteConnection(device.Database))
@@ -44,7 +30,7 @@ namespace Forms.Tests.Jobs
                 device.ScreenWith("WorkflowActivity");
                 device.Send("row list 0");
                 device.ScreenWith("NewSubmission");
-                CompleteNewSubmission(device, "Carol");
+                device.CompleteNewSubmission("Carol");
                 device.ScreenWith("TextView \"Carol\"");
                 Assert.Equal(1, Linked(device));
                 device.Send("home");
@@ -57,7 +43,7 @@ namespace Forms.Tests.Jobs
                 Assert.Contains("Title TextView \"Handover notes *\"\n        Count TextView \"1\"", steps);
                 device.Send("row list 1");
                 device.ScreenWith("NewSubmission");
-                CompleteNewSubmission(device);
+                device.CompleteNewSubmission();
                 device.ScreenWith("TextView \"Asset tag\"");
                 device.Send("row RecyclerView 0");
                 device.ScreenWith("FormDelete");
@@ -66,7 +52,7 @@ namespace Forms.Tests.Jobs
                 device.ScreenWith("No submissions.");
                 Assert.Equal(1, Linked(device));
 
-                CompleteNewSubmission(device);
+                device.CompleteNewSubmission();
                 device.ScreenWith("TextView \"Asset tag\"");
                 device.Send("home");
                 device.ScreenWith("Handover notes *");
