@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Forms.Common.Forms;
 using Forms.Data.Entities.Models;
 using Forms.Mobile.Components.FormItems;
+using Forms.Mobile.Components.FormItems.Inputs;
 using Xunit;
 
 namespace Forms.Tests.Components
@@ -27,6 +28,20 @@ namespace Forms.Tests.Components
 
             Assert.Equal("new", input.GetValue());
             Assert.True(input.IsVisible);
+        }
+
+        [Fact]
+        public void AReopenedNumberShowsTheErrorsOfItsStoredValue()
+        {
+            var question = new QuestionModel { FormQuestionID = 7, FormTypeID = "number", OptionsRaw = "{\"min\":\"1\",\"decimal\":\"true\"}", Events = new List<EventModel>() };
+            Input Reopen(string value) => FormItemCollection.GetInputFor(question, new SubmissionQuestionModel
+            {
+                QuestionID = 7,
+                OptionStates = new List<OptionStateModel> { new OptionStateModel { OptionStateID = 1, QuestionID = 7, Option = "value", Value = value } }
+            });
+
+            Assert.Empty(Reopen("4.5").Errors);
+            Assert.Equal(new[] { "Number cannot be below 1." }, Reopen("0.5").Errors);
         }
     }
 }

@@ -370,6 +370,7 @@ namespace Forms.Mobile.Components.FormItems
                 // Null OptionStates passes null on.
                 input.LoadOptionState(submission.OptionStates?.GroupBy(g => g.Option)
                     .Select(s => s.OrderBy(o => o.OptionStateID).Last()).ToDictionary(k => k.Option, v => v.Value));
+                input.Validate();
             }
             return input;
         }
