@@ -166,6 +166,7 @@ namespace Forms.Mobile.Droid.Activities
                     else if (requestCode == 2)
                     {
                         await this.CreateWorkflowSubmissionItemAsync(submissionID);
+                        await this._adapter.LoadAsync();
                     }
                 }
 
