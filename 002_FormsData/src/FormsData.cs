@@ -198,9 +198,10 @@ namespace Forms.Data
                 }
                 catch (Exception)
                 {
-                    // The failure is swallowed: after a rollback nothing from this batch is
-                    // stored, and the caller is not told.
+                    // After a rollback nothing from this batch is stored, and the failure is
+                    // rethrown so the caller is told.
                     connection.Rollback();
+                    throw;
                 }
             });
         }
@@ -310,8 +311,7 @@ namespace Forms.Data
             catch (Exception)
             {
                 ((SQLiteConnection)this._database.GetConnection()).Rollback();
-                // Rethrown after the rollback, so callers see the failure; AddAllAsync instead
-                // swallows it.
+                // Rethrown after the rollback, so callers see the failure, as in AddAllAsync.
                 throw;
             }
         }

@@ -16,28 +16,18 @@ namespace Forms.Data.Entities
 
         public async Task InsertOrUpdate(CollectionModel collection)
         {
-            try
+            // Runs in a transaction that holds the connection's lock, so a collection and its items
+            // are committed or rolled back together and no other write joins it. Any failure rolls
+            // back the collection and all its items, and only them, and then rethrows the error.
+            await _database.RunInTransactionAsync(connection =>
             {
-                // Begins a transaction on the connection that sits under the async connection, so
-                // a collection and its items are committed or rolled back together.
-                _database.GetConnection().BeginTransaction();
-
-                await _database.InsertOrReplaceAsync(collection);
+                connection.InsertOrReplace(collection);
 
                 foreach (var i in collection.Items)
                 {
-                    await _database.InsertOrReplaceAsync(i);
+                    connection.InsertOrReplace(i);
                 }
-
-                _database.GetConnection().Commit();
-            }
-            catch
-            {
-                // Any failure rolls back the collection and all its items and then rethrows the
-                // error.
-                _database.GetConnection().Rollback();
-                throw;
-            }
+            });
         }
 
         public async Task<CollectionModel> GetCollection(int collectionID)

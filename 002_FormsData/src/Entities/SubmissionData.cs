@@ -82,7 +82,7 @@ namespace Forms.Data.Entities
                     s.SubmissionID,
                     s.NavigationID,
                     s.FormID,
-                    wi.Description,
+                    wi.Description AS Title,
                     '' AS Description,
                     s.Complete,
                     s.SyncDate,
@@ -944,9 +944,9 @@ namespace Forms.Data.Entities
 
                 foreach (var question in sub.Questions)
                 {
-                    // Option states are matched on question and submission only, not Row. A
-                    // question with several rows gets every row's states in each of its entries.
-                    var optionStates = await _database.Table<OptionStateModel>().Where(w => w.QuestionID.Equals(question.QuestionID) && w.SubmissionID.Equals(question.SubmissionID)).ToListAsync();
+                    // Option states are matched on Row as well, so each repeated row of a question
+                    // gets only its own states.
+                    var optionStates = await _database.Table<OptionStateModel>().Where(w => w.QuestionID.Equals(question.QuestionID) && w.SubmissionID.Equals(question.SubmissionID) && w.Row.Equals(question.Row)).ToListAsync();
                     question.OptionStates = optionStates;
 
                 }

@@ -21,8 +21,8 @@ namespace Forms.Data.Services
                 using (var client = new HttpClient())
                 {
                     client.BaseAddress = new Uri(Environment.GetEnvironmentVariable("FORMS_SYSTEM_ENDPOINT") ?? "https://system.vendor.example");
-                    // The company name is concatenated unescaped into the query string.
-                    var resp = await client.GetAsync("api/system/endpoint?company=" + company);
+                    // The company name is escaped, so any character in it reaches the server as typed.
+                    var resp = await client.GetAsync("api/system/endpoint?company=" + Uri.EscapeDataString(company));
                     var respContent = await resp.Content.ReadAsStringAsync();
                     if (resp.IsSuccessStatusCode)
                     {

@@ -1,5 +1,6 @@
 using Forms.Common.Collections;
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -9,11 +10,11 @@ namespace Forms.Data.Services
     {
         /// <summary>
         /// Posts with an empty body; the sync time is sent in the query at second precision without
-        /// a time zone marker.
+        /// a time zone marker, in the invariant culture whatever the device's calendar.
         /// </summary>
         public async Task<List<CollectionModel>> GetCollectionsAsync(DateTime lastSynced)
         {
-            return await MobileHttp.PostJsonWithTokenAsync<List<CollectionModel>>("api/collection/lists?lastSynced=" + lastSynced.ToString("yyyy-MM-ddTHH:mm:ss"));
+            return await MobileHttp.PostJsonWithTokenAsync<List<CollectionModel>>("api/collection/lists?lastSynced=" + lastSynced.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture));
         }
     }
 }

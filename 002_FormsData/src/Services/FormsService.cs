@@ -2,6 +2,7 @@ using Forms.Common.Forms;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -13,7 +14,7 @@ namespace Forms.Data.Services
         {
             // Only the date part of syncDate is sent, so a same-day sync asks for the whole day
             // again.
-            return await MobileHttp.GetWithTokenAsync<List<FormModel>>(string.Format("api/forms?syncdate={0:yyyy-MM-dd}", syncDate));
+            return await MobileHttp.GetWithTokenAsync<List<FormModel>>(string.Format(CultureInfo.InvariantCulture, "api/forms?syncdate={0:yyyy-MM-dd}", syncDate));
         }
 
         public async Task<FormModel> Get(int formID)

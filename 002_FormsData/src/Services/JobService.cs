@@ -1,6 +1,7 @@
 using Forms.Common.Jobs;
 using Newtonsoft.Json;
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -16,12 +17,12 @@ namespace Forms.Data.Services
         public async Task<List<int>> GetCanceledSchedulesSinceAsync(DateTime from)
         {
             // Only the date is sent, so results cover the whole starting day.
-            return await MobileHttp.GetWithTokenAsync<List<int>>(string.Format("api/job/jobscanceled?from={0:yyyy-MM-dd}", from));
+            return await MobileHttp.GetWithTokenAsync<List<int>>(string.Format(CultureInfo.InvariantCulture, "api/job/jobscanceled?from={0:yyyy-MM-dd}", from));
         }
 
         public async Task<List<int>> GetCompletedchedulesSinceAsync(DateTime from)
         {
-            return await MobileHttp.GetWithTokenAsync<List<int>>(string.Format("api/job/completed?from={0:yyyy-MM-dd}", from));
+            return await MobileHttp.GetWithTokenAsync<List<int>>(string.Format(CultureInfo.InvariantCulture, "api/job/completed?from={0:yyyy-MM-dd}", from));
         }
 
         /// <summary>

@@ -104,13 +104,15 @@ namespace Forms.Data.Services
 
                     if (!response.IsSuccessStatusCode)
                     {
+                        // A refused entry is kept in the local Logs table, as an unsent one is.
                         var content = response.Content.ReadAsStringAsync().Result;
+                        throw new HttpRequestException(content);
                     }
                 }
             }
             catch (Exception)
             {
-                // If sending fails, the entry is stored in the local Logs table by a task that is
+                // If sending fails or is refused, the entry is stored in the local Logs table by a task that is
                 // not awaited, so this method returns before the entry is saved.
                 Task.Run(async () =>
                 {

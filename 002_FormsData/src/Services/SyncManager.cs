@@ -43,6 +43,9 @@ namespace Forms.Data.Services
             // collections are all fetched relative to the same moment even though the sync takes
             // time.
             var control = await DatabaseManager.Database.Control.Get();
+            // The next sync asks from the moment this one began, so server changes made while it
+            // runs are fetched again then.
+            var started = DateTime.Now;
 
             this.Progress?.Invoke(this, new ProgressEventArgs { Progress = 0});
             // Local work is pushed before anything is downloaded, so the replace and delete steps
@@ -68,7 +71,7 @@ namespace Forms.Data.Services
 
             // The sync date is saved only after every step has finished, so if any step throws,
             // the next sync asks again from the previous date.
-            control.LastSyncDate = DateTime.Now;
+            control.LastSyncDate = started;
             await DatabaseManager.Database.Control.UpdateControl(control);
         }
 

@@ -71,7 +71,7 @@ namespace Forms.Data.Entities.Models
         public async Task DeleteAsync()
         {
             // Every link and submission delete runs in one transaction so a failure rolls back the
-            // database changes together.
+            // database changes together and is rethrown to the caller.
             try
             {
                 // Start transaction.
@@ -103,6 +103,7 @@ namespace Forms.Data.Entities.Models
             {
                 // Rollback changes.
                 DatabaseManager.Database.RollbackTransaction();
+                throw;
             }
         }
 
