@@ -42,6 +42,7 @@ namespace Android.App
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnResume() { }
         protected virtual void OnPause() { }
+        protected virtual void OnDestroy() { }
         protected virtual void OnActivityResult(int requestCode, [Android.Runtime.GeneratedEnum] Result resultCode, Intent data) { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [Android.Runtime.GeneratedEnum] Android.Content.PM.Permission[] grantResults) { }
         public virtual void SetContentView(int layoutResID)
@@ -65,6 +66,7 @@ namespace Android.App
         internal void PerformCreate() => OnCreate(null);
         internal void PerformResume() => OnResume();
         internal void PerformPause() => OnPause();
+        internal void PerformDestroy() => OnDestroy();
         internal void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
         internal virtual void ResumeFragments() { }
 

@@ -117,13 +117,14 @@ namespace Android.Media
 
         readonly int _orientation;
 
-        // Reads the orientation from the JPEG's EXIF block; a file without one gives 0, as Android does.
+        // Reads the orientation from the JPEG's EXIF block; a file without one reads as 0.
         public ExifInterface(string filename)
         {
             _orientation = ReadOrientation(System.IO.File.ReadAllBytes(filename));
         }
 
-        public string GetAttribute(string tag) => tag == TagOrientation ? _orientation.ToString() : null;
+        // As on Android, a tag the file does not hold gives null.
+        public string GetAttribute(string tag) => tag == TagOrientation && _orientation != 0 ? _orientation.ToString() : null;
 
         static int ReadOrientation(byte[] d)
         {

@@ -297,6 +297,7 @@ public static class Host
             if (activity.Resumed) Pause(activity);
             activity.Finishing = true;
             activity.Dialogs.Clear();
+            activity.PerformDestroy();
             var fresh = (Activity)Activator.CreateInstance(activity.GetType());
             fresh.Intent = activity.Intent;
             fresh.Application = AppObject;
@@ -314,6 +315,7 @@ public static class Host
         activity.Finishing = true;
         if (activity.Resumed) Pause(activity);
         activity.Dialogs.Clear();
+        activity.PerformDestroy();
         if (PendingOutside?.Requester == activity) PendingOutside = null;
         var requester = activity.ResultTarget == null ? null : RequesterOf(activity.ResultTarget);
         if (sendResult && requester != null && Stack.Contains(requester))

@@ -61,6 +61,14 @@ namespace Forms.Mobile.Droid
             rc.SetAdapter(_adapter);
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+
+            // Holders release what they still hold, such as a map field's location updates.
+            _adapter.Removed();
+        }
+
         protected override void OnActivityResult(int requestCode, Android.App.Result resultCode, Intent data)
         {
             _adapter.OnActivityResult(requestCode, resultCode, data);

@@ -62,8 +62,16 @@ namespace Forms.Mobile.Droid
         {
             base.OnResume();
 
-            // Reloads on every resume so the list stays current after returning.
-            await _formsAdapter.LoadAsync();
+            // Reloads on every resume so the list stays current after returning. A failed load,
+            // such as offline, is logged and the list keeps what it showed.
+            try
+            {
+                await _formsAdapter.LoadAsync();
+            }
+            catch (Exception ex)
+            {
+                await Forms.Data.Log.ErrorAsync("Failed to load live forms", ex);
+            }
         }
     }
 

@@ -32,6 +32,7 @@ namespace Forms.Mobile.Droid
     {
         private ServiceManager _systemService;
         private bool _permissionsGranted;
+        private bool _loading;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -59,6 +60,7 @@ namespace Forms.Mobile.Droid
             {
                 bytes.AddRange(b.Take(readByte));
             }
+            stream.Dispose();
 
             gifImageView.SetBytes(bytes.ToArray());
             gifImageView.StartAnimation();
@@ -81,9 +83,11 @@ namespace Forms.Mobile.Droid
                 await AuthenticateOrLogoutAsync();
             }
 
-            // Syncing starts only for a validated user who has passed the permission step.
-            if (IsValidatedUser && _permissionsGranted)
+            // Syncing starts only for a validated user who has passed the permission step, and
+            // not again while a load started on an earlier resume is still running.
+            if (IsValidatedUser && _permissionsGranted && !_loading)
             {
+                _loading = true;
                 CheckForUpdates();
             }
         }
@@ -179,6 +183,8 @@ namespace Forms.Mobile.Droid
                 FindViewById<ProgressBar>(Resource.Id.progress).Progress = (int)e.Progress;
             };
 
+            // Set here too, as Retry starts a load without a resume.
+            _loading = true;
             Task.Run(async () =>
                 {
                     // Up to 3 attempts. Only ordinary errors use one up; an unauthorized error
@@ -225,6 +231,8 @@ namespace Forms.Mobile.Droid
                             attempt++;
                         }
                     }
+
+                    _loading = false;
 
                     // Reached only when all 3 attempts failed; success and unauthorized both break
                     // out earlier.

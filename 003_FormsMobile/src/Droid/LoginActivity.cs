@@ -171,6 +171,22 @@ namespace Forms.Mobile.Droid
         }
 
         /// <summary>
+        /// Shows the login error
+        /// </summary>
+        private void ShowLoginError()
+        {
+            Xamarin.Forms.Device.BeginInvokeOnMainThread(() => _loginError.Visibility = ViewStates.Visible);
+        }
+
+        /// <summary>
+        /// Hides the login error
+        /// </summary>
+        private void HideLoginError()
+        {
+            Xamarin.Forms.Device.BeginInvokeOnMainThread(() => _loginError.Visibility = ViewStates.Gone);
+        }
+
+        /// <summary>
         /// Find the company based on user input
         /// </summary>
         private void FindCompany()
@@ -282,11 +298,13 @@ namespace Forms.Mobile.Droid
 
         #region Authentication
         /// <summary>
-        /// Logs in with the token that holds the company. Failures are only logged, with no message
-        /// shown to the user.
+        /// Logs in with the token that holds the company. A refused login or a failure shows the
+        /// login error; failures are also logged.
         /// </summary>
         private async Task Login(string username, string password)
         {
+            HideLoginError();
+
             try
             {
                 ShowProgress();                
@@ -304,9 +322,14 @@ namespace Forms.Mobile.Droid
 
                     AuthenticationSuccessful();
                 }
+                else
+                {
+                    ShowLoginError();
+                }
             }
             catch(Exception ex)
             {
+                ShowLoginError();
                 await Log.ErrorAsync("Failed to login", ex);
             }
             finally

@@ -101,7 +101,7 @@ namespace Forms.Mobile.Components.FormItems
             var form = await DatabaseManager.Database.Forms.Get(formID);
             if (form == null)
             {
-                throw new ArgumentException(nameof(formID), $"Cannot find form {formID}.");
+                throw new ArgumentException($"Cannot find form {formID}.", nameof(formID));
             }
             return BuildForm(form, formSubmission);
         }
@@ -215,7 +215,7 @@ namespace Forms.Mobile.Components.FormItems
             var form = await DatabaseManager.Database.Forms.Get(formID);
             if (form == null)
             {
-                throw new ArgumentException(nameof(formID), $"Cannot find form {formID}.");
+                throw new ArgumentException($"Cannot find form {formID}.", nameof(formID));
             }
 
             var items = new ObservableFormItemCollection();
@@ -267,7 +267,9 @@ namespace Forms.Mobile.Components.FormItems
                 var grid = group.Options.ContainsKey("grid") ? int.Parse(group.Options["grid"]) : 1;
                 if (grid > 1)
                 {
-                    var rows = (int)Math.Ceiling(group.Questions.Count / (decimal)grid);
+                    // Rows are counted from the inputs, since a question shows once per job
+                    // detail that matches it.
+                    var rows = (int)Math.Ceiling(groupItems.Count / (decimal)grid);
                     for (int r = 0; r < rows; r++)
                     {
                         var gridItem = new GridItem(items);

@@ -210,14 +210,14 @@ namespace Forms.Mobile.Droid.Activities
         {
             base.OnResume();
 
-            // Load failures are swallowed, so the list keeps whatever it showed before.
+            // Load failures are logged, and the list keeps whatever it showed before.
             try
             {
                 await this._adapter.LoadAsync();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                await Forms.Data.Log.ErrorAsync("Failed to load submissions", ex);
             }
         }
     }

@@ -103,10 +103,19 @@ namespace Forms.Mobile.Droid.Activities
 			_details.Visibility = Android.Views.ViewStates.Gone;
 
 			// Blocks the UI thread until the result task started in OnActivityResult has linked or
-			// deleted the returned submission, so the reload below sees that change.
+			// deleted the returned submission, so the reload below sees that change. The task is
+			// then cleared, and a failure in it is logged once rather than thrown on every resume.
 			if (_processingResults != null)
 			{
-				_processingResults.Wait();
+				try
+				{
+					_processingResults.Wait();
+				}
+				catch (AggregateException ex)
+				{
+					await Log.ErrorAsync("Failed to process the form result", ex);
+				}
+				_processingResults = null;
 			}
 
 			_job = await JobEntity.GetForScheduleAsync(_scheduleID);

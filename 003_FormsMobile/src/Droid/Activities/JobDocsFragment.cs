@@ -38,7 +38,7 @@ namespace Forms.Mobile.Droid.Activities
 
 		/// <summary>
 		/// This is async void, so _job may still be null if an item is clicked before the load
-		/// finishes.
+		/// finishes; a click reads the job from its document instead.
 		/// </summary>
 		public override async void OnCreate(Bundle savedInstanceState)
 		{
@@ -61,11 +61,11 @@ namespace Forms.Mobile.Droid.Activities
 
 		private async System.Threading.Tasks.Task LoadDocument(JobDocumentOVModel doc)
 		{
-			var url = _documentManager.GetJobDocumentUrl(Activity, _job.JobID, doc.StoredFileName);
+			var url = _documentManager.GetJobDocumentUrl(Activity, doc.JobID, doc.StoredFileName);
 			var extension = Path.GetExtension(url.Path);
-			// Drops the leading dot, for example ".pdf" becomes "pdf". This throws when the path
-			// has no extension.
-			extension = extension.Substring(1, extension.Length - 1);
+			// Drops the leading dot, for example ".pdf" becomes "pdf"; a path with no extension
+			// gives "".
+			extension = extension.TrimStart('.');
 			string mimeType = MimeTypeMap.Singleton.GetMimeTypeFromExtension(extension);
 			var intent = new Intent(Intent.ActionView);
 			intent.SetDataAndType(url, mimeType);

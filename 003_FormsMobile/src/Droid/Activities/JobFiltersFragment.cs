@@ -50,8 +50,13 @@ namespace Forms.Mobile.Droid.Activities
             view.FindViewById(Resource.Id.closeButton).Click += (s, e) => Dismiss();
             view.FindViewById(Resource.Id.addFilterButton).Click += (s, e) =>
             {
-                // _headers is assigned only after the awaited loads below, so this check relies on
-                // those loads having finished before the button is tapped.
+                // _headers is assigned only after the awaited loads below, so a tap before those
+                // loads have finished is ignored.
+                if (_headers == null)
+                {
+                    return;
+                }
+
                 if (!_headers.Any())
                 {
                     new AlertDialog.Builder(Context)
@@ -90,6 +95,13 @@ namespace Forms.Mobile.Droid.Activities
             base.OnDismiss(dialog);
 
             List<JobFilterModel> newFilters = _filterAdapter.GetFilters();
+
+            // Dismissed before the load in OnViewCreated finished: nothing was loaded, so nothing
+            // is deleted or replaced.
+            if (_filters == null)
+            {
+                _filters = new List<JobFilterModel>();
+            }
 
             // Filters are matched by JobFilterID alone: loaded IDs missing from the edited list
             // are deleted, shared IDs are rewritten, new IDs are inserted.

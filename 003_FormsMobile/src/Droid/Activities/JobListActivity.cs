@@ -82,23 +82,29 @@ namespace Forms.Mobile.Droid.Activities
                     _searchCancellationToken.Cancel();
 
                 _searchCancellationToken = new CancellationTokenSource();
+                // This search's own token, since a later keystroke replaces the field.
+                var cancellation = _searchCancellationToken.Token;
                 Task.Run(async () =>
                 {
                     try
                     {
-                        await Task.Delay(500, _searchCancellationToken.Token);
+                        await Task.Delay(500, cancellation);
 
                         // Catches a cancel that lands after the delay completed but before the
                         // reload starts.
-                        if (_searchCancellationToken.Token.IsCancellationRequested)
+                        if (cancellation.IsCancellationRequested)
                             return;
 
                         await LoadJobs();
                     }
-                    catch (Exception)
+                    catch (OperationCanceledException)
                     {
                     }
-                }, _searchCancellationToken.Token);
+                    catch (Exception ex)
+                    {
+                        await Log.ErrorAsync("Failed to search jobs", ex);
+                    }
+                }, cancellation);
             };
         }
 

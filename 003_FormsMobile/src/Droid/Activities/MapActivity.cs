@@ -70,14 +70,15 @@ namespace Forms.Mobile.Droid.Activities
 
             _lat = Intent.GetDoubleExtra("lat", 0);
             _lon = Intent.GetDoubleExtra("long", 0);
+            // The point passed in until the map is ready and places its marker there.
+            _currentLocation = new LatLng(_lat, _lon);
 
             _mapFragment = (MapFragment)FragmentManager.FindFragmentById(Resource.Id.map);
             _mapFragment.GetMapAsync(this);
 
             FindViewById(Resource.Id.copyButton).Click += (s, e) =>
             {
-                // _currentLocation is set only in OnMapReady, so pressing copy before the map
-                // loads would dereference null.
+                // Before the map loads, copy gives back the point passed in.
                 var data = new Intent();
                 data.PutExtra("lat", _currentLocation.Latitude);
                 data.PutExtra("long", _currentLocation.Longitude);

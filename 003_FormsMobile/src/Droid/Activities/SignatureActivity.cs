@@ -46,6 +46,10 @@ namespace Forms.Mobile.Droid.Activities
                 }
                 else
                 {
+                    // A cleared signature's file is deleted only now, so cancel keeps it.
+                    if (signature.IsBlank && System.IO.File.Exists(_filePath))
+                        System.IO.File.Delete(_filePath);
+
                     if (!signature.IsBlank)
                     {
                         var image = signature.GetImage(Color.Black, Color.Transparent, true, true);
@@ -54,7 +58,7 @@ namespace Forms.Mobile.Droid.Activities
                     var data = new Intent();
                     data.PutExtra("file", _filePath);
                     // "cleared" is true when the pad was left blank; no file is written then and
-                    // any earlier file was already deleted by Clear.
+                    // any earlier file was deleted above.
                     data.PutExtra("cleared", signature.IsBlank);
 
                     SetResult(Android.App.Result.Ok, data);
@@ -67,11 +71,8 @@ namespace Forms.Mobile.Droid.Activities
                 signature.Clear();
                 signature.Visibility = Android.Views.ViewStates.Visible;
                 FindViewById<ImageView>(Resource.Id.imageView).Visibility = Android.Views.ViewStates.Gone;
-                // Deletes the stored file at once, before accept or cancel, so clearing and then
-                // cancelling still loses the old signature.
-                if(_exists)
-                    System.IO.File.Delete(_filePath);
-
+                // The stored file stays until accept, so clearing and then cancelling keeps the old
+                // signature.
                 _exists = false;
             };
 

@@ -38,6 +38,7 @@ namespace Forms.Mobile.Droid.Activities
             {
                 gifData.AddRange(buffer.Take(readBytes));
             }
+            gifFile.Dispose();
             gifImageView.SetBytes(gifData.ToArray());
             gifImageView.StartAnimation();
         }

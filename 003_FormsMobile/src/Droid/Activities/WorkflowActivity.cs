@@ -72,7 +72,9 @@ namespace Forms.Mobile.Droid.Activities
                 }
             };
 
-            SupportFragmentManager.BeginTransaction().Add(Resource.Id.container, fragment).Commit();
+            // Replace, not Add: after a recreate the fragment manager has already put back the
+            // old fragment, which this one takes the place of.
+            SupportFragmentManager.BeginTransaction().Replace(Resource.Id.container, fragment).Commit();
         }
 
         protected override void OnActivityResult(int requestCode, [Android.Runtime.GeneratedEnum] Android.App.Result resultCode, Intent data)

@@ -129,11 +129,15 @@ namespace Forms.Mobile.Droid.Adapters
                 }
             }
 
-            // An empty colour leaves the strip as it was, which on a recycled holder may be the
-            // previous job's colour.
+            // An empty colour clears the strip, so a recycled holder does not keep the previous
+            // job's colour.
             if (!string.IsNullOrWhiteSpace(job.Colour))
             {
                 JobColour.SetBackgroundColor(Color.ParseColor(job.Colour));
+            }
+            else
+            {
+                JobColour.SetBackgroundColor(Color.Transparent);
             }
 
             // Detail rows are cleared before rebuilding so a reused holder does not stack rows

@@ -131,6 +131,7 @@ namespace Forms.Mobile.Droid.Adapters
             // Reads NavigationItem when clicked, so the event carries the item last bound to this
             // holder.
             itemView.Click += (sender, e) => { clickListener(new MenuRVClickEventArgs { NavigationItem = NavigationItem }); };
+            itemView.LongClick += (sender, e) => { longClickListener(new MenuRVClickEventArgs { NavigationItem = NavigationItem }); };
 
             Chev = itemView.FindViewById<AndroidX.AppCompat.Widget.AppCompatTextView>(Resource.Id.Chev);
 

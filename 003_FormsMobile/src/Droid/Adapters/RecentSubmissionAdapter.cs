@@ -74,9 +74,13 @@ namespace Forms.Mobile.Droid.Adapters
             viewholder.SetNavigationItem(item);
             if (!string.IsNullOrWhiteSpace(item.IconColor))
             {
-                // The stripe colour is set only when one is given, so on a recycled holder it can
-                // keep the earlier item's colour.
                 viewholder.Theme.SetBackgroundColor(Color.ParseColor("#" + item.IconColor));
+            }
+            else
+            {
+                // A blank colour clears the stripe, so a recycled holder does not keep the earlier
+                // item's colour.
+                viewholder.Theme.SetBackgroundColor(Color.Transparent);
             }
         }
 

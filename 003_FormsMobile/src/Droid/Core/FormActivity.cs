@@ -306,8 +306,8 @@ namespace Forms.Mobile.Droid.Core
 
                     string extension = Path.GetExtension(uri.Path);
                     // Drops the leading dot, so "report.pdf" gives "pdf" for the MIME lookup. A
-                    // file with no extension gives an empty string, and Substring then throws.
-                    extension = extension.Substring(1, extension.Length - 1);
+                    // file with no extension gives an empty string.
+                    extension = extension.TrimStart('.');
 
                     string mime = MimeTypeMap.Singleton.GetMimeTypeFromExtension(extension);
 
@@ -579,7 +579,6 @@ namespace Forms.Mobile.Droid.Core
                     if (submission == null)
                     {
                         submission = new SubmissionModel();
-                        _adapter.Collection.Submission = submission;
 
                         submission.NavigationID = _navigationID;
                         submission.SubmissionID = Guid.NewGuid();
@@ -664,8 +663,10 @@ namespace Forms.Mobile.Droid.Core
                             }
                         }
 
-                        // A new submission is inserted with all its questions in one call.
+                        // A new submission is inserted with all its questions in one call, and only
+                        // then attached, so a save that throws before is made again as new.
                         await _form.InsertSubmissionAsync(submission);
+                        _adapter.Collection.Submission = submission;
                     }
                     else if (!submission.Complete)
                     {
@@ -838,6 +839,14 @@ namespace Forms.Mobile.Droid.Core
             {
                 _locationManager.RemoveUpdates(this);
             }
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+
+            // Holders release what they still hold, such as a map field's location updates.
+            _adapter.Removed();
         }
 
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)

@@ -139,5 +139,13 @@ namespace Forms.Mobile.Droid.Core
         {
             _holders.ForEach(h => h.Clear());
         }
+
+        /// <summary>
+        /// Tells every created holder that it is removed, once the screen is destroyed.
+        /// </summary>
+        public void Removed()
+        {
+            _holders.ForEach(h => h.Removed());
+        }
     }
 }

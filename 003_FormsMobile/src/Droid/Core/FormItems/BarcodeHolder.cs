@@ -42,12 +42,16 @@ namespace Forms.Mobile.Droid.Core.FormItems
 					if (_timer != null)
 						_timer.Dispose();
 
-					// The callback runs on a thread-pool thread.
-					_timer = new System.Threading.Timer(o => {
+					// The callback runs on a thread-pool thread, so its work is posted to the UI
+					// thread, where a timer that a later edit has replaced is told apart and skipped.
+					System.Threading.Timer timer = null;
+					timer = _timer = new System.Threading.Timer(o => Application.SynchronizationContext.Post(_ => {
+						timer.Dispose();
+						if (_timer != timer)
+							return;
 						_input?.SetValue(_textbox.Text);
-						_timer.Dispose();
 						_timer = null;
-					});
+					}, null));
 
 					_timer.Change(_textChangedDelay, _textChangedDelay);
 				}

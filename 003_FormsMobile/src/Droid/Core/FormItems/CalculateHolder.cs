@@ -48,6 +48,8 @@ namespace Forms.Mobile.Droid.Core.FormItems
                     await Task.Delay(_textChangedDelay, cancellation.Token)
                               .ContinueWith((t) => //give it a delay to see if anything else comes in before firing
                               {
+                                  // A wait cancelled by a later edit stores nothing.
+                                  if (t.IsCanceled) return;
                                   Android.App.Application.SynchronizationContext.Post(_ =>
                                   {
                                       Console.WriteLine($"Calculated value updated {_input.ItemTypeID} {_input.UUID}");
@@ -107,9 +109,10 @@ namespace Forms.Mobile.Droid.Core.FormItems
                 var expression = _input.Expression;
                 foreach (var argument in Arguments)
                 {
-                    // Each {token} is replaced by its input's value with at least two decimals,
-                    // e.g. 3 becomes "3.00" and 1.2345 becomes "1.234".
-                    expression = expression.Replace("{" + argument.Key + "}", argument.Value.GetValue<decimal>().ToString("#0.00#"));
+                    // Each {token} is replaced by its input's value with at least two decimals and a
+                    // decimal point whatever the device's culture, e.g. 3 becomes "3.00" and 1.2345
+                    // becomes "1.234".
+                    expression = expression.Replace("{" + argument.Key + "}", argument.Value.GetValue<decimal>().ToString("#0.00#", System.Globalization.CultureInfo.InvariantCulture));
                 }
                 var calc = ExpressionEvaluator.Evaluate(expression);
                 // Set without suppression, so a computed result goes through the TextChanged

@@ -37,8 +37,9 @@ namespace Forms.Mobile.Droid.Core.FormItems
                 throw new ArgumentException("input must be of type ContactItem.");
             }
 
-            // The value must be a JSON object string; a null or malformed value throws here.
-            var selectedResult = JObject.Parse(_input.GetValue());
+            // The value must be a JSON object string; a malformed value throws here, and a blank
+            // one gives an empty contact.
+            var selectedResult = string.IsNullOrWhiteSpace(_input.GetValue()) ? new JObject() : JObject.Parse(_input.GetValue());
 
             // name
             var detailsHolder = CreateDetailPanel(_input.GetTitle(), selectedResult.Value<string>("Name"));

@@ -127,7 +127,8 @@ namespace Forms.Mobile.Droid.Core.FormItems
         public virtual void Removed()
         {
             Input.ValidationErrors = null;
-            Input.ValueChanged = null;
+            // The callback the input had before Set is given back, so a later Set keeps it.
+            Input.ValueChanged = _valueChanged;
             Input.OptionChanged = null;
             Input = null;
         }

@@ -74,7 +74,8 @@ namespace Forms.Mobile.Droid.Core.FormItems
             var cols = _input.Columns - _input.Items.Count;
             for (var j = 0; j < cols; j++) {
                 var empty = new View(Context);
-				var lp = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.WrapContent);
+				// Width 0, as for the fields, so the weight alone shares the row.
+				var lp = new LinearLayout.LayoutParams(0, LinearLayout.LayoutParams.WrapContent);
 				lp.Weight = 1;
 				empty.LayoutParameters = lp;
 				wrapper.AddView(empty);
@@ -85,6 +86,12 @@ namespace Forms.Mobile.Droid.Core.FormItems
         {
             base.Added();
             _items.ForEach(i => i.Added());
+        }
+
+        public override void Removed()
+        {
+            _items.ForEach(i => i.Removed());
+            base.Removed();
         }
 
         public override void OnActivityResult(int requestCode, [GeneratedEnum] Android.App.Result resultCode, Android.Content.Intent data) {

@@ -80,6 +80,12 @@ namespace Forms.Mobile.Droid.Core.FormItems
             _items.ForEach(f => f.OnActivityResult(requestCode, resultCode, data));
         }
 
+        public override void Removed()
+        {
+            _items.ForEach(i => i.Removed());
+            base.Removed();
+        }
+
         private GroupTableRow CreateRow()
         {
             var newRow = new GroupTableRow(Context);
@@ -176,6 +182,9 @@ namespace Forms.Mobile.Droid.Core.FormItems
                             row.AddView(linearLayout);
 
                             var holder = CreateHolder(column.ItemTypeID, ItemView as ViewGroup);
+
+                            // Kept in the row, so Added reaches the preset rows' holders too.
+                            row.Items.Add(holder);
 
                             row.Row.AddInput(input);
 
@@ -378,6 +387,12 @@ namespace Forms.Mobile.Droid.Core.FormItems
 
                     row.Items.Add(holder);
 
+                    // As in a new row, an edit to a stored record recalculates the totals.
+                    holder.ValueChanged = (Input changedInput) =>
+                    {
+                        CalculateTotals();
+                    };
+
                     holder.Set(input);
 
                     holder.Condense();
@@ -419,6 +434,8 @@ namespace Forms.Mobile.Droid.Core.FormItems
             _table.RemoveView(gtr);
             _groupTable.DeleteRow(gtr.Row);
             _rows.Remove(gtr);
+            // The row's holders no longer receive Clear or activity results.
+            gtr.Items.ForEach(i => _items.Remove(i));
             CalculateTotals();
         }
 

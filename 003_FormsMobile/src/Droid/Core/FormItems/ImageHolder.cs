@@ -238,8 +238,9 @@ namespace Forms.Mobile.Droid.Core.FormItems
 			var size = (int)Math.Round(100f * Context.Resources.DisplayMetrics.Density);
 			var bitmap = BitmapFactory.DecodeFile(file.AbsolutePath, options);
 			var exif = new ExifInterface(file.AbsolutePath);
-			// Applies the EXIF orientation so photos appear upright.
-			var rotation = int.Parse(exif.GetAttribute(ExifInterface.TagOrientation));
+			// Applies the EXIF orientation so photos appear upright; a photo without the tag gives
+			// 0 and is left as it is.
+			int.TryParse(exif.GetAttribute(ExifInterface.TagOrientation), out var rotation);
 			bitmap = BitmapUtil.RotateBitmap(bitmap, (Android.Media.Orientation)rotation);
 
 			// An expanded thumbnail stretches across the row with weight 1; otherwise it is a 100

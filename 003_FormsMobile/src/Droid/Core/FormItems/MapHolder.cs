@@ -224,6 +224,13 @@ namespace Forms.Mobile.Droid.Core.FormItems
             }
         }
 
+        public override void Removed()
+        {
+            // Updates that no fix has stopped yet end with the screen.
+            _locationManager?.RemoveUpdates(this);
+            base.Removed();
+        }
+
         #region locationlistener
         public void OnLocationChanged(Location location)
         {

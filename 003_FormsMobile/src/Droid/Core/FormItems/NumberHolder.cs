@@ -50,6 +50,8 @@ namespace Forms.Mobile.Droid.Core.FormItems
 					await Task.Delay(_textChangedDelay, cancellation.Token)
 						.ContinueWith(t =>
 						{
+							// A wait cancelled by a later keystroke saves nothing.
+							if (t.IsCanceled) return;
 							// Posts to the UI thread because the continuation runs on a pool
 							// thread.
 							Application.SynchronizationContext.Post(o =>

@@ -24,7 +24,9 @@ namespace Forms.Mobile.Droid.Core.FormItems
             _progress = itemView.FindViewById<TextView>(Resource.Id.textView56);
             _seekBar = itemView.FindViewById<AppCompatSeekBar>(Resource.Id.seekBar1);
 
-            _seekBar.ProgressChanged += (s, e) => ProgressChanged();
+            // Only the user's own moves are written; progress set from code, as in InputSet, only
+            // refreshes the label.
+            _seekBar.ProgressChanged += (s, e) => ProgressChanged(!e.FromUser);
             _seekBar.StopTrackingTouch += (s, e) =>
             {
                 Logger.Debug("tracking");

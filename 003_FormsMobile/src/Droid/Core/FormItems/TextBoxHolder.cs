@@ -34,12 +34,13 @@ namespace Forms.Mobile.Droid.Core.FormItems
                     var _doneEditingTokenSource = Interlocked.Exchange(ref cancellation, new CancellationTokenSource());
                     _doneEditingTokenSource.Cancel();
 
-                    // ContinueWith runs even when the delay was cancelled, so cancelled waits also
-                    // post a write; each posted write reads the current text, so the latest text
-                    // is written.
+                    // ContinueWith runs even when the delay was cancelled, so a cancelled wait
+                    // returns at once; only the last wait posts a write, which reads the current
+                    // text.
                     await Task.Delay(_textChangedDelay, cancellation.Token)
                               .ContinueWith((t) => //give it a delay to see if anything else comes in before firing
                               {
+                                  if (t.IsCanceled) return;
                                   Android.App.Application.SynchronizationContext.Post(_ =>
                                   {
                                       // Null-conditional because the delay may end before an input

@@ -19,10 +19,11 @@ namespace Forms.Mobile.Components.FormItems.Inputs.Observations
                 return false;
             }
 
-            // decimal.Parse uses the current culture and throws on non-numeric text in either the
-            // input or the configured value.
+            // decimal.Parse throws on non-numeric text in either the input or the configured value.
+            // The input is read in the current culture, the configured value, as the form holds
+            // it, in the invariant one.
             var a = decimal.Parse(Input.GetValue());
-            var b = decimal.Parse(args);
+            var b = decimal.Parse(args, System.Globalization.CultureInfo.InvariantCulture);
 
             switch (observation)
             {
