@@ -18,7 +18,8 @@ namespace Forms.Data.Entities
         {
             // Runs in a transaction that holds the connection's lock, so a collection and its items
             // are committed or rolled back together and no other write joins it. Any failure rolls
-            // back the collection and all its items, and only them, and then rethrows the error.
+            // back the collection and all its items and then rethrows the error; a transaction that
+            // another caller has open makes the save fail and is left as it is.
             await _database.RunInTransactionAsync(connection =>
             {
                 connection.InsertOrReplace(collection);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Forms.Common.Forms;
 using Forms.Mobile.Components.FormItems;
 using Forms.Mobile.Components.FormItems.Inputs;
@@ -55,6 +56,18 @@ namespace Forms.Tests.Components
             Assert.False(number.Validate(Observation.Contains, "2"));
 
             Assert.False(Valued("number", "").Validate(Observation.NotEqualTo, "1"));
+
+            // On a device with a decimal comma the form's configured value is still read as written.
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("fi-FI");
+                Assert.True(Valued("number", "13").Validate(Observation.GreaterThan, "12.5"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

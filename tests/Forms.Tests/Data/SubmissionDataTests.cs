@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Forms.Common.Forms;
@@ -42,6 +43,30 @@ namespace Forms.Tests.Data
             var runs = await db.Submissions.GetSubmissionsForUserAsync(5, 7);
 
             Assert.Equal(new[] { "Handed over to:Carol", "Handed over to:Dan" }, runs.Select(r => r.DisplayItems.Single()).Select(d => $"{d.Question}:{d.Value}").OrderBy(o => o));
+        }
+
+        [Fact]
+        public async Task EachUploadedTableRowCarriesOnlyItsOwnAnswer()
+        {
+            var db = DataFixture.NewDatabase();
+            await db.DatabaseConnection.InsertAsync(new QuestionModel { FormQuestionID = 1110, FormGroupID = 111, FormID = 11, FormTypeID = "textbox" });
+            var submission = new SubmissionModel { SubmissionID = Guid.NewGuid(), FormID = 11, Complete = true };
+            foreach (var (row, material) in new[] { (0, "Paint"), (1, "Nails") })
+            {
+                submission.Questions.Add(new SubmissionQuestionModel
+                {
+                    QuestionID = 1110,
+                    GroupID = 111,
+                    Row = row,
+                    Value = material,
+                    OptionStates = new List<OptionStateModel> { new OptionStateModel { Row = row, Option = "value", Value = material } }
+                });
+            }
+            await db.Submissions.InsertSubmissionAsync(submission);
+
+            var uploaded = (await db.Submissions.GetCompleteSubmissionsAsync()).Single();
+
+            Assert.Equal(new[] { "0:Paint", "1:Nails" }, uploaded.Questions.OrderBy(o => o.Row).Select(q => $"{q.Row}:{string.Join(",", q.OptionStates.Select(o => o.Value))}"));
         }
     }
 }

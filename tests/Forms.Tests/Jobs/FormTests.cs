@@ -96,6 +96,10 @@ namespace Forms.Tests.Jobs
                 device.Send("seek seekBar1 80");
                 TakePhoto(device);
                 Sign(device);
+                device.Send("tap imageViewPreview");
+                device.ScreenWith("SignatureActivity");
+                device.Send("tap clearButton");
+                device.Send("tap cancelButton");
 
                 var screen = device.ScreenWith("FormActivity");
                 Assert.Contains("time TextView \"10:30\"", screen);
@@ -158,6 +162,26 @@ namespace Forms.Tests.Jobs
                     Assert.Equal(new[] { "false", "True", "false" }, db.QueryScalars<string>("SELECT Value FROM OptionStateModel WHERE QuestionID = 1121 AND Option = 'value' ORDER BY Row"));
                     Assert.Equal(0, db.ExecuteScalar<int>("SELECT COUNT(*) FROM OptionStateModel WHERE Value = 'Nails'"));
                 }
+
+                device.Send("row RecyclerView 0");
+                device.ScreenWith("FormControlList");
+                device.Send("type numberItemEntry:3 20");
+                Assert.Contains("total TextView \"20\"", device.ScreenWith("total TextView \"20\""));
+            }
+        }
+
+        [Fact]
+        public void ADeviceWithADecimalCommaSyncsAndCalculates()
+        {
+            using (var server = new Server())
+            using (var device = new Device(server, locale: "fi_FI.UTF-8"))
+            {
+                device.LogIn();
+                device.NewSubmission(Measurements);
+                device.Send("type numberItemEntry 4");
+                device.Send("type numberItemEntry:1 3");
+
+                Assert.Contains("textView44 EditText \"12\"", device.ScreenWith("textView44 EditText \"12\""));
             }
         }
 
@@ -212,7 +236,8 @@ namespace Forms.Tests.Jobs
         [Fact]
         public void ADraftReopensWithEveryAnswerAndTheQuestionARuleShowed()
         {
-            using (var server = new Server())
+            // A range whose values do not fall on the seek bar's steps.
+            using (var server = new Server(data => data.Replace("\"min\": \"0\", \"max\": \"10\", \"default\": \"5\"", "\"min\": \"0\", \"max\": \"3\", \"default\": \"2\"")))
             using (var device = new Device(server))
             {
                 device.LogIn();
@@ -235,6 +260,7 @@ namespace Forms.Tests.Jobs
                 {
                     Assert.Equal("true", db.ExecuteScalar<string>("SELECT Value FROM OptionStateModel WHERE QuestionID = 1011 AND Option = 'visible' ORDER BY OptionStateID DESC"));
                 }
+                Assert.Equal("2", device.Answers()[1014]);
             }
         }
 

@@ -246,6 +246,11 @@ namespace Forms.Tests.Jobs
 
                 Assert.Contains("input_error TextView \"Inspector required.\"", device.ScreenWith("required"));
                 Assert.Contains("SENT api/forms/form to alice: form 10", server.Output);
+
+                // Back on the list with the server down, its reload fails and the list stays.
+                server.Stop();
+                device.Send("back");
+                Assert.Contains("tvLiveFormTitle TextView \"Asset check\"", device.ScreenWith("LiveFormsActivity"));
             }
 
             using (var server = new Server())

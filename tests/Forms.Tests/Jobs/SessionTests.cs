@@ -34,7 +34,9 @@ namespace Forms.Tests.Jobs
             {
                 device.EnterLogIn(password: "wrong");
                 device.Send("wait");
-                Assert.Contains("login_layout", device.ScreenWith("LoginActivity"));
+                var screen = device.ScreenWith("LoginActivity");
+                Assert.Contains("login_layout", screen);
+                Assert.Contains("login_error TextView \"Failed to log in.\"", screen);
 
                 device.Send("type password alice123");
                 device.Send("tap login");
@@ -157,7 +159,7 @@ namespace Forms.Tests.Jobs
         public void ManualSyncSyncsAndClosesAndWithoutNetworkItSaysSo()
         {
             using (var server = new Server())
-            using (var device = new Device(server))
+            using (var device = new Device(server, locale: "th_TH.UTF-8"))
             {
                 device.LogIn();
 
@@ -165,6 +167,9 @@ namespace Forms.Tests.Jobs
 
                 device.ScreenWith("MainActivity");
                 Assert.Equal(2, server.Count("SENT api/navigation"));
+                // The second sync asks from today's date in the Gregorian calendar, which the
+                // device's Buddhist one does not change: the form changed today comes again.
+                Assert.Equal(1, server.Count("SENT api/forms to alice: 1 forms"));
 
                 device.Send("network off");
                 device.Send("menu sync");
@@ -187,7 +192,9 @@ namespace Forms.Tests.Jobs
                     Assert.Contains("RECEIVED ErrorLogger.svc/log {\"appKey\":\"YOUR_APP_KEY\",\"message\":\"Failed to find company\"", server.Output);
                 }
 
-                using (var device = new Device(server, "http://127.0.0.1:9/"))
+                // A logger that cannot be reached, then one that refuses the entry.
+                foreach (var logger in new[] { "http://127.0.0.1:9/", server.Url + "refused/" })
+                using (var device = new Device(server, logger))
                 {
                     device.Send("type company nosuch");
                     device.Send("action company");
@@ -200,7 +207,7 @@ namespace Forms.Tests.Jobs
                         {
                             return db.QueryScalars<string>("SELECT Message FROM LogModel").Contains("Failed to find company");
                         }
-                    }, 10, "the error was not kept in the Logs table");
+                    }, 10, $"the error was not kept in the Logs table with the logger at {logger}");
                 }
             }
         }
