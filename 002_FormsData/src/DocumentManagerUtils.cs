@@ -25,7 +25,8 @@ namespace Forms.Data
 
             string fileDescription = "";
             // The description comes back still Base64 encoded without padding and with "_" and
-            // "-" for "/" and "+"; callers must undo both before decoding. With no brackets the group is empty and "" is returned.
+            // "-" for "/" and "+"; callers must undo both before decoding. With no brackets the
+            // group is empty and "" is returned.
             var match = Regex.Match(fileName, @"^.*\[(?<des>.*)\].*$");
             var group = match.Groups["des"];
             if (group.Value != null)

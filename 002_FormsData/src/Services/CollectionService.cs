@@ -1,7 +1,7 @@
 using Forms.Common.Collections;
 using System;
-using System.Globalization;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading.Tasks;
 
 namespace Forms.Data.Services

@@ -1,8 +1,8 @@
 using Forms.Common.Jobs;
 using Newtonsoft.Json;
 using System;
-using System.Globalization;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using System.Threading.Tasks;
 

@@ -112,8 +112,8 @@ namespace Forms.Data.Services
             }
             catch (Exception)
             {
-                // If sending fails or is refused, the entry is stored in the local Logs table by a task that is
-                // not awaited, so this method returns before the entry is saved.
+                // If sending fails or is refused, the entry is stored in the local Logs table by a
+                // task that is not awaited, so this method returns before the entry is saved.
                 Task.Run(async () =>
                 {
                     await DatabaseManager.Database.Logs.InsertOrReplaceAsync(new LogModel
