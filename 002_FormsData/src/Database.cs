@@ -73,15 +73,15 @@ namespace Forms.Data
                 { 14, AddNavigationProperties }
             };
 
-            var dbExists = !DependencyService.Get<IFileHelper>().FileExists(_dbPath);
+            var isNewDatabase = !DependencyService.Get<IFileHelper>().FileExists(_dbPath);
 
             using (var conn = new SQLiteConnection(_dbPath, true))
             {
                 var version = conn.ExecuteScalar<int>("PRAGMA user_version");
 
-                if (dbExists)
+                if (isNewDatabase)
                 {
-                    InitilizeDatabase(conn);
+                    InitializeDatabase(conn);
                 }
                 else
                 {
@@ -102,7 +102,7 @@ namespace Forms.Data
             _database = new SQLiteAsyncConnection(_dbPath, storeDateTimeAsTicks: true);
         }
 
-        private void InitilizeDatabase(SQLiteConnection conn)
+        private void InitializeDatabase(SQLiteConnection conn)
         {
             conn.CreateTable<NavigationItemModel>();
             conn.CreateTable<NavigationItemPropertyModel>();
@@ -171,16 +171,16 @@ namespace Forms.Data
 
         public void CopyToPublic()
         {
-            var path = ((SQLiteConnection)_database.GetConnection()).DatabasePath;
+            var path = _database.GetConnection().DatabasePath;
 
             DependencyService.Get<IFileHelper>().CloneFileToPath(path, DependencyService.Get<IFileHelper>().PublicStoragePath + "/FormsSQLite.db3");
         }
 
         public void Clear()
         {
-            var path = ((SQLiteConnection)_database.GetConnection()).DatabasePath;
+            var path = _database.GetConnection().DatabasePath;
 
-            ((SQLiteConnection)_database.GetConnection()).Close();
+            _database.GetConnection().Close();
 
             SQLiteAsyncConnection.ResetPool();
 
@@ -191,17 +191,17 @@ namespace Forms.Data
 
         public void BeginTransaction()
         {
-            ((SQLiteConnection)_database.GetConnection()).BeginTransaction();
+            _database.GetConnection().BeginTransaction();
         }
 
         public void RollbackTransaction()
         {
-            ((SQLiteConnection)_database.GetConnection()).Rollback();
+            _database.GetConnection().Rollback();
         }
 
         public void CommitTransaction()
         {
-            ((SQLiteConnection)_database.GetConnection()).Commit();
+            _database.GetConnection().Commit();
         }
     }
 }

@@ -218,7 +218,7 @@ namespace Forms.Data
             // way through rolls back the whole replace.
             try
             {
-                ((SQLiteConnection)this._database.GetConnection()).BeginTransaction();
+                this._database.GetConnection().BeginTransaction();
 
                 // The form row is written before any child, so the children's foreign keys point
                 // at a row that already exists.
@@ -235,9 +235,9 @@ namespace Forms.Data
                     // the group's dictionary do not linger in the table.
                     await this._database.ExecuteAsync("DELETE FROM GroupOptionModel WHERE GroupID = ?", group.FormGroupID);
 
-                    foreach (KeyValuePair<string, string> go in group.Options)
+                    foreach (KeyValuePair<string, string> option in group.Options)
                     {
-                        await this._database.InsertOrReplaceAsync(new GroupOptionModel() { GroupID = group.FormGroupID, Key = go.Key, Value = go.Value });
+                        await this._database.InsertOrReplaceAsync(new GroupOptionModel() { GroupID = group.FormGroupID, Key = option.Key, Value = option.Value });
                     }
 
                     foreach (QuestionModel question in group.Questions)
@@ -248,9 +248,9 @@ namespace Forms.Data
                         // Same clear-then-rewrite rule as group options, keyed by FormQuestionID.
                         await this._database.ExecuteAsync("DELETE FROM QuestionOptionModel WHERE QuestionID = ?", question.FormQuestionID);
 
-                        foreach (KeyValuePair<string, string> go in question.Options)
+                        foreach (KeyValuePair<string, string> option in question.Options)
                         {
-                            await this._database.InsertOrReplaceAsync(new QuestionOptionModel() { QuestionID = question.FormQuestionID, Key = go.Key, Value = go.Value });
+                            await this._database.InsertOrReplaceAsync(new QuestionOptionModel() { QuestionID = question.FormQuestionID, Key = option.Key, Value = option.Value });
                         }
 
                         foreach (EventModel ev in question.Events)
@@ -306,11 +306,11 @@ namespace Forms.Data
                 }
 
                 // Commit after all inserts successful
-                ((SQLiteConnection)this._database.GetConnection()).Commit();
+                this._database.GetConnection().Commit();
             }
             catch (Exception)
             {
-                ((SQLiteConnection)this._database.GetConnection()).Rollback();
+                this._database.GetConnection().Rollback();
                 // Rethrown after the rollback, so callers see the failure, as in AddAllAsync.
                 throw;
             }
@@ -358,9 +358,7 @@ namespace Forms.Data
         {
             // Only active forms are listed, unlike Count and HasFormsAsync, which count every
             // form.
-            List<FormOverviewModel> sources = await this._database.QueryAsync<FormOverviewModel>("SELECT FormID, Title FROM FormEntity WHERE IsActive = 1");
-
-            return sources;
+            return await this._database.QueryAsync<FormOverviewModel>("SELECT FormID, Title FROM FormEntity WHERE IsActive = 1");
         }
 
         // open submissions are not the entire set just local submissions waiting for user to complete form (1,2,3,4)
@@ -441,9 +439,7 @@ namespace Forms.Data
             // Parameter order follows the placeholders in the text: the open-submission subquery,
             // then the total-submission subquery, then the outer WorkflowID filter, which takes
             // formID.
-            List<WorkflowItemOverviewModel> sources = await this._database.QueryAsync<WorkflowItemOverviewModel>(query, submissionID, submissionID, formID);
-
-            return sources;
+            return await this._database.QueryAsync<WorkflowItemOverviewModel>(query, submissionID, submissionID, formID);
         }
     }
 }
