@@ -25,7 +25,7 @@ namespace Forms.Data
 
         string[] GetPictures();
 
-        bool FileExists(string filtePath);
+        bool FileExists(string filePath);
 
         void CloneFileToPath(string sourceFile, string destFile);
 

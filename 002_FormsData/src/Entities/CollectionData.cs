@@ -38,8 +38,7 @@ namespace Forms.Data.Entities
             if (res != null)
             {
                 // Only active items are loaded into the collection.
-                var items = await _database.Table<CollectionItemModel>().Where(w => w.CollectionID == collectionID && w.IsActive).ToListAsync();
-                res.Items = items;
+                res.Items = await _database.Table<CollectionItemModel>().Where(w => w.CollectionID == collectionID && w.IsActive).ToListAsync();
             }
             else
             {

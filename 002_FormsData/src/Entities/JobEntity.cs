@@ -43,7 +43,7 @@ namespace Forms.Data.Entities
             return await DatabaseManager.Database.Jobs.GetJobsReadyForDeletionAsync();
         }
 
-        public static async Task<int> GetJobsForUserAsync()
+        public static async Task<int> GetJobCountForUserAsync()
         {
             return await DatabaseManager.Database.Jobs.GetJobCountForAsync(Services.Identity.Current.UserID);
         }

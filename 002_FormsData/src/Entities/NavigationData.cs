@@ -60,7 +60,7 @@ namespace Forms.Data.Entities
             {
                 // Counts are recomputed on every call, so they reflect the current submission
                 // table.
-                item.OpenSubmissions = await SumOpenAwait(item, userID);
+                item.OpenSubmissions = await SumOpenSubmissionsAsync(item, userID);
 
                 var collection = await _database.QueryAsync<NavigationItemPropertyModel>($"SELECT * FROM {nameof(NavigationItemPropertyModel)} WHERE {nameof(NavigationItemPropertyModel.NavigationItemID)} = {item.ID}");
 
@@ -76,7 +76,7 @@ namespace Forms.Data.Entities
         /// its children; an item without one sums its children recursively, e.g. two child forms
         /// with 2 and 1 open give 3.
         /// </summary>
-        private async Task<int> SumOpenAwait(NavigationItemModel item, int userID)
+        private async Task<int> SumOpenSubmissionsAsync(NavigationItemModel item, int userID)
         {
             var items = await _database.QueryAsync<NavigationItemModel>("SELECT * FROM NavigationItemModel WHERE ParentID = ?", item.ID);
 
@@ -84,8 +84,7 @@ namespace Forms.Data.Entities
 
             if (item.TemplateID != null)
             {
-                count = await _database.Table<SubmissionModel>().Where(w => w.FormID.Equals(item.TemplateID.Value) && w.NavigationID == item.ID && !w.Complete && w.CreatedBy == userID).CountAsync();
-                return count;
+                return await _database.Table<SubmissionModel>().Where(w => w.FormID.Equals(item.TemplateID.Value) && w.NavigationID == item.ID && !w.Complete && w.CreatedBy == userID).CountAsync();
             }
 
             foreach (var sub in items)
@@ -96,7 +95,7 @@ namespace Forms.Data.Entities
                 }
                 else
                 {
-                    count += await SumOpenAwait(sub, userID);
+                    count += await SumOpenSubmissionsAsync(sub, userID);
                 }
             }
 

@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 
 using SQLite;
 using Forms.Common.Forms;
+using Forms.Common.Jobs;
 using SubmissionModel = Forms.Data.Entities.Models.SubmissionModel;
 using WorkflowSubmissionModel = Forms.Data.Entities.Models.WorkflowSubmissionModel;
 
@@ -549,15 +550,15 @@ namespace Forms.Data.Entities
             }
         }
 
-        public async Task DeleteWorkflowSubmissionAsync(Guid submissionID)
+        public async Task DeleteWorkflowSubmissionAsync(Guid workflowSubmissionID)
         {
             try
             {
-                await _database.ExecuteAsync("DELETE FROM WorkflowSubmissionModel WHERE WorkflowSubmissionID = ?", submissionID);
+                await _database.ExecuteAsync("DELETE FROM WorkflowSubmissionModel WHERE WorkflowSubmissionID = ?", workflowSubmissionID);
             }
             catch (Exception e)
             {
-                await Log.ErrorAsync($"Failed to delete questions for submission {submissionID}.", e);
+                await Log.ErrorAsync($"Failed to delete questions for submission {workflowSubmissionID}.", e);
             }
         }
 
@@ -705,8 +706,7 @@ namespace Forms.Data.Entities
             {
                 // Option states are matched on Row as well, so each repeated row of a question
                 // gets only its own states.
-                var optionStates = await _database.Table<OptionStateModel>().Where(w => w.QuestionID.Equals(question.QuestionID) && w.SubmissionID.Equals(question.SubmissionID) && w.Row.Equals(question.Row)).ToListAsync();
-                question.OptionStates = optionStates;
+                question.OptionStates = await _database.Table<OptionStateModel>().Where(w => w.QuestionID.Equals(question.QuestionID) && w.SubmissionID.Equals(question.SubmissionID) && w.Row.Equals(question.Row)).ToListAsync();
 
             }
 
@@ -738,8 +738,8 @@ namespace Forms.Data.Entities
 
             if (sub != null)
             {
-                var subIDs = await _database.Table<WorkflowSubmissionItemModel>().Where(w => w.WorkflowSubmissionID.Equals(workflowSubmissionID)).ToListAsync();
-                sub.SubmissionIDs = subIDs.Select(s => s.SubmissionID).ToList();
+                var items = await _database.Table<WorkflowSubmissionItemModel>().Where(w => w.WorkflowSubmissionID.Equals(workflowSubmissionID)).ToListAsync();
+                sub.SubmissionIDs = items.Select(s => s.SubmissionID).ToList();
             }
 
             return sub;
@@ -751,15 +751,15 @@ namespace Forms.Data.Entities
         /// </summary>
         public async Task<List<WorkflowSubmissionModel>> GetCompletedWorkflowsAsync()
         {
-            var unCompletedWorkflows = await _database.Table<WorkflowSubmissionModel>().Where(w => (w.Complete != null) && (w.SyncDate == null)).ToListAsync();
+            var completedWorkflows = await _database.Table<WorkflowSubmissionModel>().Where(w => (w.Complete != null) && (w.SyncDate == null)).ToListAsync();
 
-            foreach (var workflow in unCompletedWorkflows)
+            foreach (var workflow in completedWorkflows)
             {
-                var displaySubmissionID = await _database.Table<WorkflowSubmissionItemModel>().Where(w => w.WorkflowSubmissionID.Equals(workflow.WorkflowSubmissionID)).ToListAsync();
-                workflow.SubmissionIDs = displaySubmissionID.Select(s => s.SubmissionID).ToList();
+                var items = await _database.Table<WorkflowSubmissionItemModel>().Where(w => w.WorkflowSubmissionID.Equals(workflow.WorkflowSubmissionID)).ToListAsync();
+                workflow.SubmissionIDs = items.Select(s => s.SubmissionID).ToList();
             }
 
-            return unCompletedWorkflows;
+            return completedWorkflows;
         }
 
         /// <summary>
@@ -915,7 +915,7 @@ namespace Forms.Data.Entities
                 "SyncDate",//43
                 "State", //44
                 "State", //45
-                3 //46
+                (int)JobStates.Complete //46
                 ));
 
             // Each returned submission is fully hydrated with its answers and option states, so
@@ -946,8 +946,7 @@ namespace Forms.Data.Entities
                 {
                     // Option states are matched on Row as well, so each repeated row of a question
                     // gets only its own states.
-                    var optionStates = await _database.Table<OptionStateModel>().Where(w => w.QuestionID.Equals(question.QuestionID) && w.SubmissionID.Equals(question.SubmissionID) && w.Row.Equals(question.Row)).ToListAsync();
-                    question.OptionStates = optionStates;
+                    question.OptionStates = await _database.Table<OptionStateModel>().Where(w => w.QuestionID.Equals(question.QuestionID) && w.SubmissionID.Equals(question.SubmissionID) && w.Row.Equals(question.Row)).ToListAsync();
 
                 }
             }
@@ -982,8 +981,7 @@ namespace Forms.Data.Entities
 
             foreach(var sub in nonJobSubs)
             {
-                var s = await GetSubmissionAsync(sub.SubmissionID);
-                submissions.Add(s);
+                submissions.Add(await GetSubmissionAsync(sub.SubmissionID));
             }
 
             return submissions;

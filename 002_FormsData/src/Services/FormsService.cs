@@ -38,9 +38,9 @@ namespace Forms.Data.Services
         /// Wrapped in brackets so the server receives the same JSON array shape as
         /// SubmitFormsAsync.
         /// </summary>
-        public async Task SubmitSubmissionAsync(SubmissionModel submissions)
+        public async Task SubmitSubmissionAsync(SubmissionModel submission)
         {
-            string json = JsonConvert.SerializeObject(submissions);
+            string json = JsonConvert.SerializeObject(submission);
 
             await MobileHttp.PostJsonWithTokenAsync("api/forms/submit", "[" + json + "]");
         }

@@ -20,7 +20,7 @@ namespace Forms.Data.Services
             return await MobileHttp.GetWithTokenAsync<List<int>>(string.Format(CultureInfo.InvariantCulture, "api/job/jobscanceled?from={0:yyyy-MM-dd}", from));
         }
 
-        public async Task<List<int>> GetCompletedchedulesSinceAsync(DateTime from)
+        public async Task<List<int>> GetCompletedSchedulesSinceAsync(DateTime from)
         {
             return await MobileHttp.GetWithTokenAsync<List<int>>(string.Format(CultureInfo.InvariantCulture, "api/job/completed?from={0:yyyy-MM-dd}", from));
         }

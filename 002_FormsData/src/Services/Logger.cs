@@ -30,24 +30,24 @@ namespace Forms.Data.Services
         public static void Log(string message, Exception e)
         {
 
-            var ex = new StringBuilder();
+            var stackTrace = new StringBuilder();
 
             var current = e;
 
             // Every exception in the inner-exception chain is written out, outermost first.
             while (current != null)
             {
-                ex.AppendLine(current.ToString());
+                stackTrace.AppendLine(current.ToString());
                 current = current.InnerException;
             }
 
-            ex.AppendLine("======== Stack Trace ========");
+            stackTrace.AppendLine("======== Stack Trace ========");
             if (e != null)
             {
-                ex.AppendLine(e.StackTrace);
+                stackTrace.AppendLine(e.StackTrace);
             }
 
-            Log(message, ex.ToString());
+            Log(message, stackTrace.ToString());
 
         }
 

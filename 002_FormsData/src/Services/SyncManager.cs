@@ -142,16 +142,16 @@ namespace Forms.Data.Services
                     await DatabaseManager.Database.Forms.InsertOrReplaceAsync(e);
                 }
 
-            foreach (var fm in forms)
+            foreach (var form in forms)
             {
                 // Stored documents for a form are cleared before the new copies are written, so
                 // files the server no longer lists for that form do not stay on disk.
-                dm.DeleteFormDocuments(fm.FormID);
+                dm.DeleteFormDocuments(form.FormID);
 
-                foreach (var doc in fm.Documents.Where(w => w.Document != null))
+                foreach (var doc in form.Documents.Where(w => w.Document != null))
                 {
                     DocumentManagerUtils.BuildFormFileName(doc.FileName, doc.Description);
-                    dm.StoreFormDocument(fm.FormID, doc.StoredFileName, doc.Document);
+                    dm.StoreFormDocument(form.FormID, doc.StoredFileName, doc.Document);
                 }
             }
             sw.Stop();
@@ -257,7 +257,7 @@ namespace Forms.Data.Services
             try
             {
                 var subs = await DatabaseManager.Database.Submissions.GetCompletedWorkflowsAsync();
-                var cs = subs.Select(s => new Common.Forms.WorkflowSubmissionModel
+                var workflowModels = subs.Select(s => new Common.Forms.WorkflowSubmissionModel
                 {
                     WorkflowSubmissionID = s.WorkflowSubmissionID,
                     WorkflowID = s.WorkflowID,
@@ -269,7 +269,7 @@ namespace Forms.Data.Services
 
                 // All completed workflows go in one request, and they are marked synced only after
                 // that request returns.
-                await _serviceManager.Forms.SubmitWorkflowsAsync(cs);
+                await _serviceManager.Forms.SubmitWorkflowsAsync(workflowModels);
 
                 foreach (var s in subs)
                 {
@@ -278,8 +278,8 @@ namespace Forms.Data.Services
 
                 // A second batch of workflows linked to jobs is sent here, and these are not
                 // marked as synced afterward.
-                var cp = await DatabaseManager.Database.Submissions.GetWorkflowsForJobsWithCompletedSubmissionsAsync();
-                var ccp = cp.Select(s => new Common.Forms.WorkflowSubmissionModel
+                var jobWorkflows = await DatabaseManager.Database.Submissions.GetWorkflowsForJobsWithCompletedSubmissionsAsync();
+                var jobWorkflowModels = jobWorkflows.Select(s => new Common.Forms.WorkflowSubmissionModel
                 {
                     WorkflowSubmissionID = s.WorkflowSubmissionID,
                     WorkflowID = s.WorkflowID,
@@ -289,7 +289,7 @@ namespace Forms.Data.Services
                     Completed = s.Complete
                 });
 
-                await _serviceManager.Forms.SubmitWorkflowsAsync(ccp);
+                await _serviceManager.Forms.SubmitWorkflowsAsync(jobWorkflowModels);
             }
             catch (UnauthorizedException)
             {
@@ -306,7 +306,7 @@ namespace Forms.Data.Services
         /// </summary>
         private async Task PushJobsAsync()
         {
-            var records = (await DatabaseManager.Database.Jobs.GetRecordsForSyncAsync()).Cast<JobRecordModel>().ToList();
+            var records = await DatabaseManager.Database.Jobs.GetRecordsForSyncAsync();
             Logger.Debug($"Jobs to sync {records.Count}");
             await _serviceManager.Job.SubmitJobRecordsAsync(records);
             Logger.Debug("Jobs synced");

@@ -253,7 +253,7 @@ namespace Forms.Mobile.Droid
                     await _recentSubmissions.LoadAsync();
                 }
 
-                var jobCount = await JobEntity.GetJobsForUserAsync();
+                var jobCount = await JobEntity.GetJobCountForUserAsync();
                 // The job badge lives in the joblist item's action view.
                 _navigation.Menu.FindItem(Resource.Id.joblist).ActionView.FindViewById<TextView>(Resource.Id.job_badge).Text = $"{jobCount}";
             }
