@@ -52,9 +52,9 @@ namespace Forms.Mobile.Droid.Activities
         /// <summary>
         /// Replaces the list without notifying; call NotifyDataSetChanged afterwards to redraw.
         /// </summary>
-        public void SetFilters(IEnumerable<JobFilterModel> fitlers)
+        public void SetFilters(IEnumerable<JobFilterModel> filters)
         {
-            _filters = fitlers.ToList();
+            _filters = filters.ToList();
         }
 
         public void SetHeaders(IEnumerable<string> headers)

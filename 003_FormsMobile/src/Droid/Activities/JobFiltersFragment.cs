@@ -42,8 +42,8 @@ namespace Forms.Mobile.Droid.Activities
             base.OnViewCreated(view, savedInstanceState);
 
             // Sheet height is two thirds of the display height, e.g. 2400 px gives 1584 px.
-            int halfScreen = (int) (DeviceDisplay.MainDisplayInfo.Height * .66);
-            var layoutParams = new CoordinatorLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, halfScreen);
+            int sheetHeight = (int) (DeviceDisplay.MainDisplayInfo.Height * .66);
+            var layoutParams = new CoordinatorLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, sheetHeight);
             var container = view.FindViewById<LinearLayout>(Resource.Id.dialogContainer);
             container.LayoutParameters = layoutParams;
 

@@ -51,10 +51,10 @@ namespace Forms.Mobile.Droid.Activities
             // Editable only when there is no submission yet or it has no Complete value.
             var fragment = WorkflowFragment.CreateInstance(_formID, string.IsNullOrWhiteSpace(_workflowSubmissionID) ? (System.Guid?)null : System.Guid.Parse(_workflowSubmissionID), _navigationID, _workflowSubmission == null || _workflowSubmission.Complete == null);
 
-            fragment.SetWorkflowListener(new WorkflowListner(this));
+            fragment.SetWorkflowListener(new WorkflowListener(this));
             // Each nested step replaces the container and goes on the back stack, so Up and back
             // return to the previous step.
-            fragment.LoadFragmenent = (title, desc, frag) =>
+            fragment.LoadFragment = (title, desc, frag) =>
             {
                 SetToolbarTitle(title);
                 SetToolbarDescription(desc);

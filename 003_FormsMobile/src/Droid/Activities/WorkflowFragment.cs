@@ -14,7 +14,7 @@ namespace Forms.Mobile.Droid.Activities
 {
     /// <summary>
     /// The steps of a workflow run. A step opens its submissions, linked to the run, which is
-    /// created on the first step opened (where changes are allowed), in the host's LoadFragmenent
+    /// created on the first step opened (where changes are allowed), in the host's LoadFragment
     /// or else in FormSubmissionActivity; Complete marks the run complete so that it syncs.
     /// </summary>
     public class WorkflowFragment : Fragment
@@ -31,7 +31,7 @@ namespace Forms.Mobile.Droid.Activities
         /// <summary>
         /// Shows a step's fragment with its title and description.
         /// </summary>
-        public Action<string, string, Fragment> LoadFragmenent { get; set; }
+        public Action<string, string, Fragment> LoadFragment { get; set; }
 
         public static WorkflowFragment CreateInstance(int formID, Guid? workflowSubmissionID, int navigationID, bool allowChange, bool canDelete = true, bool allowSendToBackOffice = true, bool hideDocuments = false, string completeMessageOverride = null)
         {
@@ -114,9 +114,9 @@ namespace Forms.Mobile.Droid.Activities
             bundle.PutBoolean("HideDocuments", _hideDocuments);
             bundle.PutString("Title", item.Description);
 
-            if (LoadFragmenent != null)
+            if (LoadFragment != null)
             {
-                LoadFragmenent(item.Description, "", new FormSubmissionFragment { Arguments = bundle });
+                LoadFragment(item.Description, "", new FormSubmissionFragment { Arguments = bundle });
             }
             else
             {

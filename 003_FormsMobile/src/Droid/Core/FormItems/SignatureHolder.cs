@@ -160,6 +160,6 @@ namespace Forms.Mobile.Droid.Core.FormItems
         private ImageView _signatureImage;
         private LinearLayout _signatureBtn;
         private bool _signing;
-        private bool _laiedOut;
+        private bool _laidOut;
     }
 }

@@ -6,11 +6,11 @@ namespace Forms.Mobile.Droid.Activities
     /// <summary>
     /// Lets a workflow fragment close its hosting activity when the workflow ends.
     /// </summary>
-    public class WorkflowListner : IWorkflowListener
+    public class WorkflowListener : IWorkflowListener
     {
         readonly AppCompatActivity _workflowActivity;
 
-        public WorkflowListner(AppCompatActivity workflowActivity)
+        public WorkflowListener(AppCompatActivity workflowActivity)
         {
             _workflowActivity = workflowActivity;
         }

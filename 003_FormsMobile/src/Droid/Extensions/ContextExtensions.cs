@@ -3,15 +3,15 @@ using Android.Util;
 
 namespace Forms.Mobile.Droid.Extensions
 {
-    public static class ContextExstentions
+    public static class ContextExtensions
     {
         /// <summary>
         /// Converts density-independent pixels to screen pixels, e.g. 10 dip at density 2.0 gives
         /// 20; fractions are truncated.
         /// </summary>
-        public static int Dip(this Context context, int width)
+        public static int Dip(this Context context, int dip)
         {
-            return (int)TypedValue.ApplyDimension(ComplexUnitType.Dip, width, context.Resources.DisplayMetrics);
+            return (int)TypedValue.ApplyDimension(ComplexUnitType.Dip, dip, context.Resources.DisplayMetrics);
         }
     }
 }
