@@ -45,7 +45,7 @@ namespace Forms.Mobile.Droid
             _navigation = FindViewById<NavigationView>(Resource.Id.nav_view);
             // The header shows company and user only when a token exists; later lines in this
             // method still read the token directly.
-            if((Identity.Current.Token as IToken) != null)
+            if(Identity.Current.Token != null)
             {
                 _navigation.GetHeaderView(0).FindViewById<TextView>(Resource.Id.tvCompanyName).Text = Identity.Current.Token.Company.Name;
                 _navigation.GetHeaderView(0).FindViewById<TextView>(Resource.Id.tvName).Text = Identity.Current.Token.Username;
@@ -155,10 +155,10 @@ namespace Forms.Mobile.Droid
                     var intent = new Intent(this, typeof(FormActivity));
                     // Passed as a string, so the receiving activity must read it with
                     // GetStringExtra.
-                    intent.PutExtra("SubmissionID", e.NavigationItem.SubmissionID.ToString());
-                    intent.PutExtra("Title", e.NavigationItem.Title);
-                    intent.PutExtra("Description", e.NavigationItem.Description);
-                    intent.PutExtra("FormID", e.NavigationItem.FormID);
+                    intent.PutExtra("SubmissionID", e.Submission.SubmissionID.ToString());
+                    intent.PutExtra("Title", e.Submission.Title);
+                    intent.PutExtra("Description", e.Submission.Description);
+                    intent.PutExtra("FormID", e.Submission.FormID);
                     StartActivity(intent);
                 };
                 _recentSubmissions.Loaded += (s, e) =>
@@ -244,8 +244,8 @@ namespace Forms.Mobile.Droid
             // was already shown.
             try
             {
-                var noMenuItems = await _menuAdapter.LoadAsync();
-                FindViewById(Resource.Id.llLibrary).Visibility = noMenuItems ? Android.Views.ViewStates.Gone : Android.Views.ViewStates.Visible;
+                var hasMenuItems = await _menuAdapter.LoadAsync();
+                FindViewById(Resource.Id.llLibrary).Visibility = hasMenuItems ? Android.Views.ViewStates.Gone : Android.Views.ViewStates.Visible;
 
                 // Recent submissions show on the root menu only (null in a sub-menu).
                 if (_recentSubmissions != null)

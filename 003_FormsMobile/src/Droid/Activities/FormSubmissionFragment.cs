@@ -37,7 +37,7 @@ namespace Forms.Mobile.Droid.Activities
         private string _description;
 
         private SubmissionAdapter _adapter;
-        private WorkflowSubmissionModel _worflowSubmission;
+        private WorkflowSubmissionModel _workflowSubmission;
 
         public override void OnCreate(Bundle savedInstanceState)
         {
@@ -81,7 +81,7 @@ namespace Forms.Mobile.Droid.Activities
                  // The existing-submission path sends SubmissionID, but it never sends the
                  // workflow flags. It uses request code 1: the submission is already linked, so
                  // OnActivityResult only unlinks it when it is deleted.
-                 fillActivity.PutExtra("SubmissionID", e.NavigationItem.SubmissionID.ToString());
+                 fillActivity.PutExtra("SubmissionID", e.Submission.SubmissionID.ToString());
                  fillActivity.PutExtra("Title", this._title);
                  fillActivity.PutExtra("Description", _description);
                  fillActivity.PutExtra("FormID", this._formID);
@@ -138,7 +138,7 @@ namespace Forms.Mobile.Droid.Activities
             // await completes sees a null workflow submission, and nothing is linked.
             if (!string.IsNullOrWhiteSpace(this._workflowSubmissionID))
             {
-                _worflowSubmission = await WorkflowSubmissionModel.GetWorkflowSubmission(Guid.Parse(this._workflowSubmissionID));
+                _workflowSubmission = await WorkflowSubmissionModel.GetWorkflowSubmission(Guid.Parse(this._workflowSubmissionID));
             }
         }
 
@@ -154,7 +154,7 @@ namespace Forms.Mobile.Droid.Activities
                 // Every OK result must carry an SID extra holding a GUID; Guid.Parse throws when
                 // it is missing or malformed.
                 var submissionID = Guid.Parse(data.GetStringExtra("SID"));
-                if (this._worflowSubmission != null)
+                if (this._workflowSubmission != null)
                 {
                     // Deleted set to true means the form removed the submission, so it is detached
                     // from the job, whichever request opened it; only a new one is linked.
@@ -175,12 +175,12 @@ namespace Forms.Mobile.Droid.Activities
 
         private async Task CreateWorkflowSubmissionItemAsync(Guid submissionID)
         {
-            await this._worflowSubmission.LinkSubmission(submissionID);
+            await this._workflowSubmission.LinkSubmission(submissionID);
         }
 
         private async Task DeleteWorkflowSubmissionItemAsync(Guid submissionID)
         {
-            await this._worflowSubmission.DeleteSubmission(submissionID);
+            await this._workflowSubmission.DeleteSubmission(submissionID);
         }
 
         public override bool OnOptionsItemSelected(IMenuItem item)

@@ -612,7 +612,7 @@ namespace Forms.Mobile.Droid.Activities
 			}
 
 
-			_formLauncher.Launch((Java.Lang.Object)fi);
+			_formLauncher.Launch(fi);
 		}
 
 		/// <summary>

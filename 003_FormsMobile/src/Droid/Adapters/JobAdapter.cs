@@ -41,8 +41,7 @@ namespace Forms.Mobile.Droid.Adapters
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
             var view = LayoutInflater.FromContext(parent.Context).Inflate(Layout.job_item, parent, false);
-            var viewHolder = new JobItemHolder(view, OnClick);
-            return viewHolder;
+            return new JobItemHolder(view, OnClick);
         }
 
         public async Task<bool> LoadJobsAsync(string search = null)
@@ -100,7 +99,7 @@ namespace Forms.Mobile.Droid.Adapters
             _jobID = job.JobID;
             _scheduleID = job.ScheduleID;
 
-            Date.Text = CalculateDate(job.StartDate);
+            Date.Text = FormatDate(job.StartDate);
             JobNumber.Text = job.JobID.ToString();
             Title.Text = job.Title;
 
@@ -160,7 +159,7 @@ namespace Forms.Mobile.Droid.Adapters
         /// <summary>
         /// Today gives "Today", this year gives "05 Mar", and other years give "05 Mar 2021".
         /// </summary>
-        private string CalculateDate(DateTime dateTime)
+        private string FormatDate(DateTime dateTime)
         {
             if (dateTime.Date == DateTime.Today) return "Today";
             if (dateTime.Year == DateTime.Today.Year) return dateTime.ToString("dd MMM");

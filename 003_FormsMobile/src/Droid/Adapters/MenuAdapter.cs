@@ -37,9 +37,7 @@ namespace Forms.Mobile.Droid.Adapters
         public async Task<bool> LoadAsync()
         {
             // A parent ID of zero or below is passed as null.
-            var navigation = await DatabaseManager.Database.Navigation.GetItemsForParent(_parentID <= 0 ? (int?)null : _parentID, _groups, Identity.Current.UserID);
-
-            _navigationOverview = navigation;
+            _navigationOverview = await DatabaseManager.Database.Navigation.GetItemsForParent(_parentID <= 0 ? (int?)null : _parentID, _groups, Identity.Current.UserID);
             // The grouped order is required by OnBindViewHolder, which shows a header wherever an
             // item's group differs from the one before it.
             _navigationOverview = _navigationOverview.OrderBy(o => o.Group).ThenBy(o => o.Order).ToList();
@@ -51,8 +49,7 @@ namespace Forms.Mobile.Droid.Adapters
         {
             var itemView = LayoutInflater.From(parent.Context).Inflate(Layout.menu_item, parent, false);
 
-            var vh = new ViewHolder(itemView, OnClick, OnLongClick);
-            return vh;
+            return new ViewHolder(itemView, OnClick, OnLongClick);
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder viewHolder, int position)

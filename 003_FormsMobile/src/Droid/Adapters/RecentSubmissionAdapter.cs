@@ -59,8 +59,7 @@ namespace Forms.Mobile.Droid.Adapters
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
             var itemView = LayoutInflater.From(parent.Context).Inflate(Layout.recent_item, parent, false);
-            var vh = new RecentSubmissionAdapterViewHolder(itemView, OnClick);
-            return vh;
+            return new RecentSubmissionAdapterViewHolder(itemView, OnClick);
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder viewHolder, int position)
@@ -71,7 +70,7 @@ namespace Forms.Mobile.Droid.Adapters
             // reload would throw KeyNotFoundException here.
             viewholder.DisplayProperties = _displayProperties[item.FormID];
             viewholder.Title.Text = item.Title;
-            viewholder.SetNavigationItem(item);
+            viewholder.SetSubmission(item);
             if (!string.IsNullOrWhiteSpace(item.IconColor))
             {
                 viewholder.Theme.SetBackgroundColor(Color.ParseColor("#" + item.IconColor));
@@ -96,7 +95,7 @@ namespace Forms.Mobile.Droid.Adapters
         public TextView Date { get; set; }
         public TextView Title { get; set; }
         public View Theme { get; set; }
-        public SubmissionOverviewModel NavigationItem { get; private set; }
+        public SubmissionOverviewModel Submission { get; private set; }
 
         public RecentSubmissionAdapterViewHolder(View itemView, Action<RecentSubmissionAdapterClickEventArgs> clickListener) : base(itemView)
         {
@@ -105,12 +104,12 @@ namespace Forms.Mobile.Droid.Adapters
             Date = itemView.FindViewById<TextView>(Resource.Id.Date);
             Title = itemView.FindViewById<TextView>(Resource.Id.Title);
             Theme = itemView.FindViewById(Resource.Id.Theme);
-            itemView.Click += (sender, e) => { clickListener(new RecentSubmissionAdapterClickEventArgs { NavigationItem = NavigationItem }); };
+            itemView.Click += (sender, e) => { clickListener(new RecentSubmissionAdapterClickEventArgs { Submission = Submission }); };
         }
 
-        public void SetNavigationItem(SubmissionOverviewModel submissionOverview)
+        public void SetSubmission(SubmissionOverviewModel submissionOverview)
         {
-            NavigationItem = submissionOverview;
+            Submission = submissionOverview;
 
             var container = ItemView.FindViewById<LinearLayout>(Resource.Id.Container);
             // The rows are rebuilt from scratch on every bind, with "Created" always placed first.
@@ -131,19 +130,19 @@ namespace Forms.Mobile.Droid.Adapters
             group.Orientation = Orientation.Vertical;
 
 
-            var text = new TextView(ItemView.Context);
-            text.Text = name;
+            var nameText = new TextView(ItemView.Context);
+            nameText.Text = name;
             // The size is a dp-to-pixel value handed to TextSize, which takes sp units, so it
             // grows with screen density.
-            text.TextSize = ItemView.Context.Dip(5);
-            text.SetTextColor(Color.LightGray);
-            text.SetTypeface(text.Typeface, TypefaceStyle.Bold);
-            group.AddView(text);
+            nameText.TextSize = ItemView.Context.Dip(5);
+            nameText.SetTextColor(Color.LightGray);
+            nameText.SetTypeface(nameText.Typeface, TypefaceStyle.Bold);
+            group.AddView(nameText);
 
-            var text2 = new TextView(ItemView.Context);
-            text2.Text = value;
-            text2.SetTextColor(Color.DarkGray);
-            group.AddView(text2);
+            var valueText = new TextView(ItemView.Context);
+            valueText.Text = value;
+            valueText.SetTextColor(Color.DarkGray);
+            group.AddView(valueText);
 
             var container = ItemView.FindViewById<LinearLayout>(Resource.Id.Container);
             container.AddView(group);
@@ -152,6 +151,6 @@ namespace Forms.Mobile.Droid.Adapters
 
     public class RecentSubmissionAdapterClickEventArgs : EventArgs
     {
-        public SubmissionOverviewModel NavigationItem { get; set; }
+        public SubmissionOverviewModel Submission { get; set; }
     }
 }

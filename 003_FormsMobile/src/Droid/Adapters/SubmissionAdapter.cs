@@ -72,8 +72,7 @@ namespace Forms.Mobile.Droid.Adapters
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
             var itemView = LayoutInflater.From(parent.Context).Inflate(Layout.submission_item, parent, false);
-            var vh = new SubmissionAdapterViewHolder(itemView, OnClick);
-            return vh;
+            return new SubmissionAdapterViewHolder(itemView, OnClick);
         }
         public override void OnBindViewHolder(RecyclerView.ViewHolder viewHolder, int position)
         {
@@ -81,7 +80,7 @@ namespace Forms.Mobile.Droid.Adapters
             var viewholder = viewHolder as SubmissionAdapterViewHolder;
             // Every holder shares one list instance instead of receiving its own copy.
             viewholder.DisplayProperties = _displayProperties;
-            viewholder.SetNavigationItem(item);
+            viewholder.SetSubmission(item);
         }
 
         public override int ItemCount => _submissions.Count;
@@ -94,21 +93,21 @@ namespace Forms.Mobile.Droid.Adapters
         public List<int> DisplayProperties { get; set; }
         public ImageView Icon { get; set; }
         public TextView Date { get; set; }
-        public TextView TextView { get; set; }
-        public SubmissionOverviewModel NavigationItem { get; private set; }
+        public TextView Title { get; set; }
+        public SubmissionOverviewModel Submission { get; private set; }
 
         public SubmissionAdapterViewHolder(View itemView, Action<SubmissionAdapterClickEventArgs> clickListener) : base(itemView)
         {
             DisplayProperties = new List<int>();
             Icon = itemView.FindViewById<ImageView>(Resource.Id.Icon);
             Date = itemView.FindViewById<TextView>(Resource.Id.Date);
-            TextView = itemView.FindViewById<TextView>(Resource.Id.Title);
-            itemView.Click += (sender, e) => { clickListener(new SubmissionAdapterClickEventArgs { NavigationItem = NavigationItem }); };
+            Title = itemView.FindViewById<TextView>(Resource.Id.Title);
+            itemView.Click += (sender, e) => { clickListener(new SubmissionAdapterClickEventArgs { Submission = Submission }); };
         }
 
-        public void SetNavigationItem(SubmissionOverviewModel submissionOverview)
+        public void SetSubmission(SubmissionOverviewModel submissionOverview)
         {
-            NavigationItem = submissionOverview;
+            Submission = submissionOverview;
 
             // A sync date gives the mobile icon, otherwise a completed submission gives the done
             // icon, and anything else gives the sync icon.
@@ -136,16 +135,16 @@ namespace Forms.Mobile.Droid.Adapters
             group.Orientation = Orientation.Vertical;
 
 
-            var text = new TextView(ItemView.Context);
-            text.Text = name;
+            var nameText = new TextView(ItemView.Context);
+            nameText.Text = name;
             // As in the recent list, the dp value goes to TextSize, which expects sp units.
-            text.TextSize = ItemView.Context.Dip(5);
-            text.SetTypeface(text.Typeface, Android.Graphics.TypefaceStyle.Bold);
-            group.AddView(text);
+            nameText.TextSize = ItemView.Context.Dip(5);
+            nameText.SetTypeface(nameText.Typeface, Android.Graphics.TypefaceStyle.Bold);
+            group.AddView(nameText);
 
-            var text2 = new TextView(ItemView.Context);
-            text2.Text = value;
-            group.AddView(text2);
+            var valueText = new TextView(ItemView.Context);
+            valueText.Text = value;
+            group.AddView(valueText);
 
             var container = ItemView.FindViewById<LinearLayout>(Resource.Id.Container);
             container.AddView(group);
@@ -154,6 +153,6 @@ namespace Forms.Mobile.Droid.Adapters
 
     public class SubmissionAdapterClickEventArgs : EventArgs
     {
-        public SubmissionOverviewModel NavigationItem { get; set; }
+        public SubmissionOverviewModel Submission { get; set; }
     }
 }
