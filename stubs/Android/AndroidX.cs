@@ -12,18 +12,10 @@ namespace AndroidX.Core.Content
     public static class ContextCompat
     {
         /// <summary>Denied until the device has granted the permission.</summary>
-        public static PermissionCheck CheckSelfPermission(Context context, string permission) =>
-            new PermissionCheck(StandIn.Host.IsGranted(permission) ? Android.Content.PM.Permission.Granted : Android.Content.PM.Permission.Denied);
+        public static Android.Content.PM.Permission CheckSelfPermission(Context context, string permission) =>
+            StandIn.Host.IsGranted(permission) ? Android.Content.PM.Permission.Granted : Android.Content.PM.Permission.Denied;
         public static int GetColor(Context context, int id) => StandIn.Res.Color(id);
         public static Android.Graphics.Drawables.Drawable GetDrawable(Context context, int id) => new StandIn.ImageDrawable();
-    }
-    // Real binding returns Android.Content.PM.Permission; callers compare it both with Permission.X and with (int)Permission.X.
-    public readonly struct PermissionCheck
-    {
-        readonly Android.Content.PM.Permission _value;
-        public PermissionCheck(Android.Content.PM.Permission value) { _value = value; }
-        public static implicit operator Android.Content.PM.Permission(PermissionCheck p) => p._value;
-        public static implicit operator int(PermissionCheck p) => (int)p._value;
     }
 }
 namespace AndroidX.Core.App

@@ -88,7 +88,7 @@ namespace Forms.Mobile.Droid.Core
 
         /// <summary>
         /// Returns true only to the first caller while no action is running; the caller must call
-        /// ActionCompelete when done. The flag is read once outside the lock for a cheap early
+        /// ActionComplete when done. The flag is read once outside the lock for a cheap early
         /// refusal, then read again inside the lock so two callers that both passed the first check
         /// cannot both claim it.
         /// </summary>
@@ -114,7 +114,7 @@ namespace Forms.Mobile.Droid.Core
         /// after its awaited save or delete returns, so a second tap during a save is ignored
         /// instead of writing the submission twice.
         /// </summary>
-        private void ActionCompelete()
+        private void ActionComplete()
         {
             _performingAction = false;
         }
@@ -226,7 +226,7 @@ namespace Forms.Mobile.Droid.Core
                 if (RequestPerformAction())
                 {
                     await SaveForm(false);
-                    ActionCompelete();
+                    ActionComplete();
                 }
             };
 
@@ -236,7 +236,7 @@ namespace Forms.Mobile.Droid.Core
                 if (RequestPerformAction())
                 {
                     await SaveForm(true);
-                    ActionCompelete();
+                    ActionComplete();
                 }
             };
 
@@ -251,7 +251,7 @@ namespace Forms.Mobile.Droid.Core
                     if (RequestPerformAction())
                     {
                         await Delete();
-                        ActionCompelete();
+                        ActionComplete();
                     }
                 })
                 .SetNegativeButton("Cancel", (c, f) => { })
@@ -264,7 +264,7 @@ namespace Forms.Mobile.Droid.Core
                 if (RequestPerformAction())
                 {
                     await SaveForm(false);
-                    ActionCompelete();
+                    ActionComplete();
                 }
             };
 
@@ -322,7 +322,7 @@ namespace Forms.Mobile.Droid.Core
 
                     // Opening a document may mark the documents as read, so the warning is
                     // rechecked.
-                    ShouldShowDocumentsWarning();
+                    UpdateDocumentsWarning();
                 };
 
                 documentList.SetAdapter(_documentListAdapter);
@@ -335,7 +335,7 @@ namespace Forms.Mobile.Droid.Core
                     _documentTab.Select();
                 };
 
-                ShouldShowDocumentsWarning();
+                UpdateDocumentsWarning();
             }
 
             if (_form.Landscape)
@@ -350,7 +350,7 @@ namespace Forms.Mobile.Droid.Core
             // Location is requested only when fine location is not denied. GPS updates come every
             // 2000 ms or 1 m, and the last known GPS fix, or failing that the network fix, is used
             // until one arrives.
-            if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessFineLocation) != (int)Permission.Denied)
+            if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessFineLocation) != Permission.Denied)
             {
                 _locationManager = (LocationManager)GetSystemService (Context.LocationService);
                 _locationManager.RequestLocationUpdates (LocationManager.GpsProvider, 2000, 1, this);
@@ -372,7 +372,7 @@ namespace Forms.Mobile.Droid.Core
         /// The warning shows only for a new submission whose required documents have not all been
         /// read, and never when documents are hidden.
         /// </summary>
-        private void ShouldShowDocumentsWarning()
+        private void UpdateDocumentsWarning()
         {
             var showWarning = !_hideDocuments && !_submissionID.HasValue && _documentListAdapter != null && _documentListAdapter.DocumentsRequired && !_documentListAdapter.DocumentsRead;
             if (showWarning)
@@ -469,7 +469,7 @@ namespace Forms.Mobile.Droid.Core
         {
             // Asks for the whole set of permissions when any of camera, storage or location is
             // denied. This request uses code 1, which OnRequestPermissionsResult does not handle.
-            if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.Camera) == (int)Permission.Denied || ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == (int)Permission.Denied || ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessFineLocation) == (int)Permission.Denied || ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessCoarseLocation) == (int)Permission.Denied)
+            if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.Camera) == Permission.Denied || ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == Permission.Denied || ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessFineLocation) == Permission.Denied || ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessCoarseLocation) == Permission.Denied)
             {
                 ActivityCompat.RequestPermissions(this, new[] {
                     Android.Manifest.Permission.Camera,
@@ -634,9 +634,9 @@ namespace Forms.Mobile.Droid.Core
                             }
                             else if (formItem is GridItem)
                             {
-                                var gt = formItem as GridItem;
+                                var grid = formItem as GridItem;
 
-                                foreach (var item in gt.Items)
+                                foreach (var item in grid.Items)
                                 {
                                     var submissionInput = new SubmissionQuestionModel();
                                     submissionInput.QuestionID = item.ID;
@@ -716,9 +716,9 @@ namespace Forms.Mobile.Droid.Core
                             }
                             else if (formItem is GridItem)
                             {
-                                var gt = formItem as GridItem;
+                                var grid = formItem as GridItem;
 
-                                foreach (var item in gt.Items)
+                                foreach (var item in grid.Items)
                                 {
                                     var submissionQuestion = new SubmissionQuestionModel();
                                     submissionQuestion.QuestionID = item.ID;

@@ -5,7 +5,7 @@ using Forms.Mobile.Components.FormItems;
 using AndroidX.RecyclerView.Widget;
 using System;
 using System.Collections.Generic;
-using EntryModel = Forms.Mobile.Components.FormItems.Inputs.Input;
+using Forms.Mobile.Components.FormItems.Inputs;
 using System.Threading.Tasks;
 using Forms.Mobile.Droid.Core.FormItems;
 
@@ -107,7 +107,7 @@ namespace Forms.Mobile.Droid.Core
             // Set before Set(item) so the holder knows its editability while it fills itself.
             h.Editable = _editable;
 
-            h.Set(item as EntryModel);
+            h.Set(item as Input);
 
             _holders.Add(h);
 

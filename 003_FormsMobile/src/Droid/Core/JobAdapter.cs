@@ -65,7 +65,7 @@ namespace Forms.Mobile.Droid.Core
             // Events are turned off before the holder is built, so populating it cannot fire input
             // events.
             item.EventsDisabled = true;
-            item.SetOption("enabled", "false");
+            item.SetOption(Input.OptionEnabled, "false");
 
             var h = FormItemHolderFactory.Create(item.ItemTypeID, parent);
             h.Activity = _activity;

@@ -42,8 +42,8 @@ namespace Forms.Mobile.Droid.Core.FormItems
                 {
                     // Each change cancels the pending wait and starts a new 500 ms one, so only
                     // the last edit in a burst is stored.
-                    var _doneEditingTokenSource = Interlocked.Exchange(ref cancellation, new CancellationTokenSource());
-                    _doneEditingTokenSource.Cancel();
+                    var localCancellation = Interlocked.Exchange(ref cancellation, new CancellationTokenSource());
+                    localCancellation.Cancel();
 
                     await Task.Delay(_textChangedDelay, cancellation.Token)
                               .ContinueWith((t) => //give it a delay to see if anything else comes in before firing
@@ -80,7 +80,7 @@ namespace Forms.Mobile.Droid.Core.FormItems
             _input = Input as CalculatedNumberItem;
             if (_input == null) throw new ArgumentException();
 
-            _input.OptionChanged = InputChanged;
+            _input.OptionChanged = OptionChanged;
             SetState();
         }
 
@@ -136,23 +136,23 @@ namespace Forms.Mobile.Droid.Core.FormItems
                 return;
             }
             // Non-greedy so "{a}+{b}" yields the tokens a and b rather than one long token.
-            MatchCollection m = Regex.Matches(_input.Expression, @"{(?<token>.*?)}");
-            foreach(Match i in m)
+            MatchCollection matches = Regex.Matches(_input.Expression, @"{(?<token>.*?)}");
+            foreach(Match match in matches)
             {
-                string item = i.Groups["token"].Value;
-                var formItem = _input.FindInputByToken(item);
+                string token = match.Groups["token"].Value;
+                var formItem = _input.FindInputByToken(token);
                 // Tokens that match no input stay in the expression unreplaced.
                 if (formItem != null)
                 {
                     formItem.Changed += (s, e) => Evaluate();
-                    Arguments.Add(item, formItem);
+                    Arguments.Add(token, formItem);
                 }
             }
 
             Evaluate();
         }
 
-        private void InputChanged(string option)
+        private void OptionChanged(string option)
         {
             Data.Services.Logger.Debug($"{_input.GetTitle()} [Number] Option changed {option}");
             if (!option.Equals("value"))

@@ -64,21 +64,21 @@ namespace Forms.Mobile.Droid.Core.FormItems
         }
 
         /// <summary>
-        /// Builds a vertical panel with v1 as the heading and v2 as the value below it, each with a
+        /// Builds a vertical panel with the heading and the value below it, each with a
         /// 5 dip bottom margin.
         /// </summary>
-        private View CreateDetailPanel(string v1, string v2)
+        private View CreateDetailPanel(string heading, string value)
         {
             var llRoot = new LinearLayout(new ContextThemeWrapper(Context, Resource.Style.SubHeading), null, 0);
             llRoot.Orientation = Orientation.Vertical;
 
             var tvHeadline = new TextView(Context);
 
-            var layoutParams1 = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.WrapContent);
-            layoutParams1.BottomMargin = Context.Dip(5);
+            var headlineParams = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.WrapContent);
+            headlineParams.BottomMargin = Context.Dip(5);
 
-            tvHeadline.LayoutParameters = layoutParams1;
-            tvHeadline.Text = v1;
+            tvHeadline.LayoutParameters = headlineParams;
+            tvHeadline.Text = heading;
 
             llRoot.AddView(tvHeadline);
 
@@ -89,7 +89,7 @@ namespace Forms.Mobile.Droid.Core.FormItems
 
             tvValue.LayoutParameters = layoutParams;
 
-            tvValue.Text = v2;
+            tvValue.Text = value;
 
             llRoot.AddView(tvValue);
 

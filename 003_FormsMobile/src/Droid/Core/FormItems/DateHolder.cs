@@ -22,7 +22,7 @@ namespace Forms.Mobile.Droid.Core.FormItems
         }
         public DateHolder(View itemView) : base(itemView)
         {
-            _datePicker = itemView.FindViewById<TextView>(Resource.Id.textView18);
+            _dateText = itemView.FindViewById<TextView>(Resource.Id.textView18);
             _error = itemView.FindViewById<TextView>(Resource.Id.textView23);
             itemView.FindViewById<LinearLayout>(Resource.Id.linearLayout8).Click += (s, e) =>
             {
@@ -68,7 +68,7 @@ namespace Forms.Mobile.Droid.Core.FormItems
             var controlColor = _input.GetOption("controlColor");
             // A colour option may be given with or without the leading hash; both forms are
             // accepted.
-            if(!string.IsNullOrWhiteSpace(controlColor)) _datePicker.SetTextColor(Color.ParseColor(controlColor.StartsWith("#") ? controlColor : $"#{controlColor}"));
+            if(!string.IsNullOrWhiteSpace(controlColor)) _dateText.SetTextColor(Color.ParseColor(controlColor.StartsWith("#") ? controlColor : $"#{controlColor}"));
             ItemView.Visibility = _input.IsVisible ? ViewStates.Visible : ViewStates.Gone;
             if (string.IsNullOrWhiteSpace(_input.GetValue()))
             {
@@ -95,7 +95,7 @@ namespace Forms.Mobile.Droid.Core.FormItems
             // UI thread and after any pending work.
             Android.App.Application.SynchronizationContext.Post(_ =>
             {
-                _datePicker.Text = value;
+                _dateText.Text = value;
             }, null);
         }
 
@@ -108,7 +108,7 @@ namespace Forms.Mobile.Droid.Core.FormItems
             SetTextSuppressed(date.ToShortDateString());
         }
 
-        private TextView _datePicker;
+        private TextView _dateText;
         private TextView _error;
     }
 }

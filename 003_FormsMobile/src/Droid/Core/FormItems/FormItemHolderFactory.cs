@@ -10,13 +10,13 @@ namespace Forms.Mobile.Droid.Core.FormItems
         /// <summary>
         /// Returns null for a type ID not listed here; callers use the result without checking.
         /// </summary>
-        public static FormItemHolder Create(string formTypeID,
+        public static FormItemHolder Create(string itemTypeID,
             ViewGroup vg)
         {
             FormItemHolder fh = null;
 
             // Matching is exact and case-sensitive, so "TextBox" matches nothing.
-            switch (formTypeID)
+            switch (itemTypeID)
             {
                 case "textbox":
                     fh = TextBoxHolder.Create(vg);

@@ -171,10 +171,10 @@ namespace Forms.Mobile.Droid.Core.FormItems
                             // off.
                             if (column.ItemTypeID == "info")
                             {
-                                var test = JsonConvert.DeserializeObject<string[]>(column.GetOption("tableRows"));
+                                var rowTitles = JsonConvert.DeserializeObject<string[]>(column.GetOption("tableRows"));
 
                                 input.EventsDisabled = true;
-                                input.SetOption("title", test[r]);
+                                input.SetOption("title", rowTitles[r]);
                             }
 
                             var linearLayout = new LinearLayout(Context);
@@ -243,24 +243,24 @@ namespace Forms.Mobile.Droid.Core.FormItems
             var rowHeaderWidth = Context.Dip(50); //Row header width
             var totalColumnWidth = _columnWidth;
 
-            var filteredColumnWidths = _groupTable.Columns.Where(c => c.HasOption("width") && c.GetOption<int>("width") > 0);
-            var takeupSpaceColumnCount = _groupTable.Columns.Count - filteredColumnWidths.Count();
+            var fixedWidthColumns = _groupTable.Columns.Where(c => c.HasOption("width") && c.GetOption<int>("width") > 0);
+            var flexibleColumnCount = _groupTable.Columns.Count - fixedWidthColumns.Count();
 
-            var fixedColumnWidthTotal = filteredColumnWidths.Select(c => c.GetOption<int>("width")).Sum();
+            var fixedColumnWidthTotal = fixedWidthColumns.Select(c => c.GetOption<int>("width")).Sum();
 
-            var totalFieldWidth = fixedColumnWidthTotal + (takeupSpaceColumnCount * totalColumnWidth);
+            var totalFieldWidth = fixedColumnWidthTotal + (flexibleColumnCount * totalColumnWidth);
 
 
             // Widths are only stretched when the preferred widths fit within the screen. The
             // flexible columns then share what remains after the fixed widths.
-            if (takeupSpaceColumnCount > 0 && totalFieldWidth < _screenWidth)
+            if (flexibleColumnCount > 0 && totalFieldWidth < _screenWidth)
             {
                 // For example, take a 1080 px screen, one fixed width of 200 and two flexible
                 // columns at a preferred 300 each. The 880 px left over gives 440 per column. That
                 // is larger than 300, so 440 is used before the row header, column margin and
                 // group margin are taken off.
                 var availableWidth = _screenWidth - fixedColumnWidthTotal;
-                var newTotalColumnWidth = availableWidth / takeupSpaceColumnCount;
+                var newTotalColumnWidth = availableWidth / flexibleColumnCount;
                 // The larger of the shared width and the preferred width is taken, so a column is
                 // never narrower than its preferred width before the margins are taken off.
                 totalColumnWidth = (newTotalColumnWidth > totalColumnWidth ? newTotalColumnWidth : totalColumnWidth) - rowHeaderWidth - _columnMargin - Context.Dip(_formGroupMargin);
@@ -271,12 +271,12 @@ namespace Forms.Mobile.Droid.Core.FormItems
             // cell.
             if (!tableSet)
             {
-                var notes = LayoutInflater.FromContext(Context).Inflate(Resource.Layout.item_header_column, header, false);
+                var blankHeader = LayoutInflater.FromContext(Context).Inflate(Resource.Layout.item_header_column, header, false);
 
-                notes.SetPadding(0, 0, 0, 0);
-                notes.LayoutParameters = new LinearLayout.LayoutParams(rowHeaderWidth, rowHeaderWidth);
-                notes.FindViewById<TextView>(Resource.Id.label).Text = "";
-                header.AddView(notes);
+                blankHeader.SetPadding(0, 0, 0, 0);
+                blankHeader.LayoutParameters = new LinearLayout.LayoutParams(rowHeaderWidth, rowHeaderWidth);
+                blankHeader.FindViewById<TextView>(Resource.Id.label).Text = "";
+                header.AddView(blankHeader);
             }
 
             var index = 0;
@@ -284,10 +284,8 @@ namespace Forms.Mobile.Droid.Core.FormItems
             {
                 var child = LayoutInflater.FromContext(Context).Inflate(Resource.Layout.item_header_column, header, false);
 
-                var input = column as Input;
-
-                var requiredMark = input.GetOption<bool>("required") ? "<font color='#c50000'>*</font>" : "";
-                var titleString = input.GetTitle() + " " + requiredMark;
+                var requiredMark = column.GetOption<bool>("required") ? "<font color='#c50000'>*</font>" : "";
+                var titleString = column.GetTitle() + " " + requiredMark;
 
                 var text = Html.FromHtml(titleString, FromHtmlOptions.ModeCompact);
 
@@ -300,9 +298,9 @@ namespace Forms.Mobile.Droid.Core.FormItems
 
                 var width = 0;
 
-                if (input.HasOption("width") && input.GetOption<int>("width") != 0)
+                if (column.HasOption("width") && column.GetOption<int>("width") != 0)
                 {
-                    width = Context.Dip(input.GetOption<int>("width"));
+                    width = Context.Dip(column.GetOption<int>("width"));
                 }
                 else
                 {
@@ -342,9 +340,9 @@ namespace Forms.Mobile.Droid.Core.FormItems
 
             // This filler fills the rest of the header row, matching the trailing filler in data
             // rows.
-            var deleteColumn = LayoutInflater.FromContext(Context).Inflate(Resource.Layout.item_header_column, header, false);
-            deleteColumn.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, (int)TypedValue.ApplyDimension(ComplexUnitType.Dip, 50, Context.Resources.DisplayMetrics));
-            header.AddView(deleteColumn);
+            var filler = LayoutInflater.FromContext(Context).Inflate(Resource.Layout.item_header_column, header, false);
+            filler.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, (int)TypedValue.ApplyDimension(ComplexUnitType.Dip, 50, Context.Resources.DisplayMetrics));
+            header.AddView(filler);
 
         }
 
@@ -537,9 +535,9 @@ namespace Forms.Mobile.Droid.Core.FormItems
                 count++;
             }
 
-            var message = LayoutInflater.FromContext(Context).Inflate(Resource.Layout.item_total_column, totalRow, false);
-            message.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
-            totalRow.AddView(message);
+            var filler = LayoutInflater.FromContext(Context).Inflate(Resource.Layout.item_total_column, totalRow, false);
+            filler.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
+            totalRow.AddView(filler);
 
 
         }
@@ -618,9 +616,9 @@ namespace Forms.Mobile.Droid.Core.FormItems
                 columnIndex++;
             }
 
-            var message = new LinearLayout(Context);
-            message.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
-            row.AddView(message);
+            var filler = new LinearLayout(Context);
+            filler.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
+            row.AddView(filler);
 
             _groupTable.BuildTotals();
 

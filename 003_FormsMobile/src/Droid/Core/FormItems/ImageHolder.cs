@@ -148,7 +148,7 @@ namespace Forms.Mobile.Droid.Core.FormItems
 		public override void Condense()
 		{
 			ItemView.FindViewById(Resource.Id.formItemCard).SetPadding(0, 0, 0, 0);
-			var layout = new LinearLayout.LayoutParams(-1, -1);
+			var layout = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
 			layout.SetMargins(0, 0, 0, 0);
 
 			ItemView.LayoutParameters = layout;
@@ -191,12 +191,12 @@ namespace Forms.Mobile.Droid.Core.FormItems
 
 		void ShowTakePhotoIcon()
 		{
-			var layout = new LinearLayout.LayoutParams(-1, -1);
+			var layout = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
 			layout.SetMargins(5, 5, 5, 5);
 
 			var icon = new global::Android.Widget.TextView(Context)
 			{
-				LayoutParameters = new LinearLayout.LayoutParams(-2, -2),
+				LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent),
 				Text = "\uF030", //camera_enhance
 				TextSize = 30
 			};
@@ -204,7 +204,7 @@ namespace Forms.Mobile.Droid.Core.FormItems
 
 			var text = new global::Android.Widget.TextView(Context)
 			{
-				LayoutParameters = new LinearLayout.LayoutParams(-2, -2),
+				LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent),
 				Text = "Capture",
 				TextSize = 16
 			};
@@ -245,7 +245,7 @@ namespace Forms.Mobile.Droid.Core.FormItems
 
 			// An expanded thumbnail stretches across the row with weight 1; otherwise it is a 100
 			// dp square.
-			var layout = new LinearLayout.LayoutParams(expand ? -1 : size, size);
+			var layout = new LinearLayout.LayoutParams(expand ? ViewGroup.LayoutParams.MatchParent : size, size);
 			layout.RightMargin = (int)Math.Round(3f * Context.Resources.DisplayMetrics.Density);
 			layout.LeftMargin = (int)Math.Round(3f * Context.Resources.DisplayMetrics.Density);
 
@@ -267,7 +267,7 @@ namespace Forms.Mobile.Droid.Core.FormItems
 				relativeLayout.AddView(imageView);
 
 				var transparent = new RelativeLayout(Context);
-				transparent.LayoutParameters = new RelativeLayout.LayoutParams(-1, -1);
+				transparent.LayoutParameters = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
 				transparent.SetGravity(GravityFlags.Center);
 				transparent.SetBackgroundColor(Color.ParseColor("#aaffffff"));
 				relativeLayout.AddView(transparent);

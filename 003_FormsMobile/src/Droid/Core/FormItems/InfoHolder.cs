@@ -67,7 +67,7 @@ namespace Forms.Mobile.Droid.Core.FormItems
 		public override void Condense()
 		{
 			ItemView.FindViewById(Resource.Id.formItemContainer).SetPadding(0, 0, 0, 0);
-			var layout = new LinearLayout.LayoutParams(-1, -2);
+			var layout = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
 			layout.SetMargins(0, 0, 0, 0);
 
 			ItemView.FindViewById(Resource.Id.formItemContainer).LayoutParameters = layout;

@@ -33,7 +33,7 @@ namespace Forms.Mobile.Droid.Core.FormItems
 		private Marker _currentMarker;
 		private double _latitude;
         private double _longitude;
-        private SupportMapFragment _mf;
+        private SupportMapFragment _mapFragment;
         private bool _added;
 
         public static MapHolder Create(ViewGroup vg) {
@@ -68,7 +68,7 @@ namespace Forms.Mobile.Droid.Core.FormItems
             // Marks this holder as the one that launched the picker, so a result with the same
             // request code that reaches another holder is ignored.
             _requestingMap = true;
-            ((Activity)Activity).StartActivityForResult(intent, _input.Question.FormQuestionID);
+            Activity.StartActivityForResult(intent, _input.Question.FormQuestionID);
         }
 
         public override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data) {
@@ -115,8 +115,8 @@ namespace Forms.Mobile.Droid.Core.FormItems
             // Added can be called more than once; the fragment and location updates are only set
             // up on the first call.
             if(!_added) {
-                _mf = SupportMapFragment.NewInstance();
-                Activity.SupportFragmentManager.BeginTransaction().Add(_mapWrapper.Id, _mf, Guid.NewGuid().ToString()).Commit();
+                _mapFragment = SupportMapFragment.NewInstance();
+                Activity.SupportFragmentManager.BeginTransaction().Add(_mapWrapper.Id, _mapFragment, Guid.NewGuid().ToString()).Commit();
 
 
 
@@ -137,7 +137,7 @@ namespace Forms.Mobile.Droid.Core.FormItems
 
                 // Runs after the location lookup so OnMapReady can already centre on
                 // _currentLocation.
-                _mf.GetMapAsync(this);
+                _mapFragment.GetMapAsync(this);
                 _added = true;
             }
         }

@@ -82,7 +82,7 @@ namespace Forms.Mobile.Droid.Core.FormItems
 			if (_input == null)
 				throw new ArgumentException();
 
-			_input.OptionChanged = InputChanged;
+			_input.OptionChanged = OptionChanged;
 
 			SetState();
 		}
@@ -131,7 +131,7 @@ namespace Forms.Mobile.Droid.Core.FormItems
 			SetNumberSuppressed(_input.GetValue());
 		}
 
-		private void InputChanged(string option)
+		private void OptionChanged(string option)
 		{
 			Logger.Debug($"{_input.GetTitle()} [Number] Option changed {option}");
 			if (!option.Equals("value"))

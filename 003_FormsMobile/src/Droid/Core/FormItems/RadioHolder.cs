@@ -46,12 +46,12 @@ namespace Forms.Mobile.Droid.Core.FormItems
 			int count = 0;
 			foreach (var btn in _buttons)
 			{
-				var params1 = new LinearLayout.LayoutParams(-1, Context.Dip(40), 1.0f);
+				var layoutParams = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, Context.Dip(40), 1.0f);
 				// The first button has no left margin and the last no right margin, so the row
 				// lines up with the card edges.
-				params1.SetMargins(count == 0 ? 0 : _margin, 0, count == _item.RadioOptions.Count - 1 ? 0 : _margin, 0);
+				layoutParams.SetMargins(count == 0 ? 0 : _margin, 0, count == _item.RadioOptions.Count - 1 ? 0 : _margin, 0);
 
-				btn.LayoutParameters = params1;
+				btn.LayoutParameters = layoutParams;
 				count++;
 			}
 
@@ -81,10 +81,10 @@ namespace Forms.Mobile.Droid.Core.FormItems
 				var btn = new Button(Context);
 
 				// Width 0 with weight 1 shares the row equally among the buttons.
-				var params1 = new LinearLayout.LayoutParams(0, Context.Dip(40), 1.0f);
-				params1.SetMargins(_buttons.Count == 0 ? 0 : _margin, 0, _buttons.Count == _item.RadioOptions.Count - 1 ? 0 : _margin, 0);
+				var layoutParams = new LinearLayout.LayoutParams(0, Context.Dip(40), 1.0f);
+				layoutParams.SetMargins(_buttons.Count == 0 ? 0 : _margin, 0, _buttons.Count == _item.RadioOptions.Count - 1 ? 0 : _margin, 0);
 
-				btn.LayoutParameters = params1;
+				btn.LayoutParameters = layoutParams;
 				btn.StateListAnimator = null;
 				btn.Text = item.Label;
 				// The option colour is kept on the button so it can be restored when the button is

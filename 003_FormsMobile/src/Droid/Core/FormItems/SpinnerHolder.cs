@@ -62,8 +62,7 @@ namespace Forms.Mobile.Droid.Core.FormItems
             {
                 return null;
             }
-            var collection = await DatabaseManager.Database.Collections.GetCollection(collectionId);
-            return collection;
+            return await DatabaseManager.Database.Collections.GetCollection(collectionId);
         }
 
         public override void OnActivityResult(int requestCode, [global::Android.Runtime.GeneratedEnum] Result resultCode, Intent data)

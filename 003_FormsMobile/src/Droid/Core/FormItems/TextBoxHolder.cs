@@ -31,8 +31,8 @@ namespace Forms.Mobile.Droid.Core.FormItems
                 {
                     // Swaps in a new token source and cancels the previous one, so each keystroke
                     // restarts the 300 ms wait.
-                    var _doneEditingTokenSource = Interlocked.Exchange(ref cancellation, new CancellationTokenSource());
-                    _doneEditingTokenSource.Cancel();
+                    var localCancellation = Interlocked.Exchange(ref cancellation, new CancellationTokenSource());
+                    localCancellation.Cancel();
 
                     // ContinueWith runs even when the delay was cancelled, so a cancelled wait
                     // returns at once; only the last wait posts a write, which reads the current
