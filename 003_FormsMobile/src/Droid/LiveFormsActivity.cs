@@ -117,9 +117,9 @@ namespace Forms.Mobile.Droid
 
             // The click reads the holder's current Form, so it reports whichever form was last
             // bound.
-            var formViewHolder = new FormViewHolder(view, (pos) =>
+            var formViewHolder = new FormViewHolder(view, (form) =>
             {
-                ItemSelected?.Invoke(this, new LiveFormSelectedArgs { Form = pos });
+                ItemSelected?.Invoke(this, new LiveFormSelectedArgs { Form = form });
             });
 
             return formViewHolder;

@@ -30,7 +30,7 @@ namespace Forms.Mobile.Droid
     [Activity(Label = "Loading", Theme = "@style/appThemeFullscreen", ScreenOrientation = Android.Content.PM.ScreenOrientation.SensorPortrait)]
     public class LoadingActivity : SecurityActivity
     {
-        private ServiceManager _systemService;
+        private ServiceManager _serviceManager;
         private bool _permissionsGranted;
         private bool _loading;
 
@@ -44,7 +44,7 @@ namespace Forms.Mobile.Droid
 
             SetContentView(Resource.Layout.activity_loading);
 
-            _systemService = new ServiceManager();
+            _serviceManager = new ServiceManager();
 
             var gifImageView = FindViewById<Felipecsl.GifImageViewLibrary.GifImageView>(Resource.Id.gif);
 
@@ -54,11 +54,11 @@ namespace Forms.Mobile.Droid
             // pass, because the last read is usually short.
             var bytes = new List<byte>();
 
-            var b = new byte[1024];
-            int readByte;
-            while ((readByte = stream.Read(b, 0, b.Length)) > 0)
+            var buffer = new byte[1024];
+            int readBytes;
+            while ((readBytes = stream.Read(buffer, 0, buffer.Length)) > 0)
             {
-                bytes.AddRange(b.Take(readByte));
+                bytes.AddRange(buffer.Take(readBytes));
             }
             stream.Dispose();
 
@@ -110,9 +110,9 @@ namespace Forms.Mobile.Droid
                         {
                             // The dialog needs the main thread because this catch runs on a
                             // worker.
-                            var a = new AndroidX.AppCompat.App.AlertDialog.Builder(this).SetMessage("Failed to login.");
-                            a.SetTitle("Forms");
-                            a.SetNegativeButton("Close", (s, ar) =>
+                            var builder = new AndroidX.AppCompat.App.AlertDialog.Builder(this).SetMessage("Failed to login.");
+                            builder.SetTitle("Forms");
+                            builder.SetNegativeButton("Close", (s, ar) =>
                             {
                                 (Identity.Current.Token as Token).Logout(this);
 
@@ -124,8 +124,8 @@ namespace Forms.Mobile.Droid
                                 // after logout.
                                 FinishAffinity();
                             });
-                            a.SetCancelable(false);
-                            a.Show();
+                            builder.SetCancelable(false);
+                            builder.Show();
                         });
                     }
                     catch (Exception ex)
@@ -136,19 +136,19 @@ namespace Forms.Mobile.Droid
                         {
                             Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
                             {
-                                var a = new AndroidX.AppCompat.App.AlertDialog.Builder(this).SetMessage("Failed to load. Please try again.");
-                                a.SetTitle("Forms");
-                                a.SetPositiveButton("OK", (s, or) =>
+                                var builder = new AndroidX.AppCompat.App.AlertDialog.Builder(this).SetMessage("Failed to load. Please try again.");
+                                builder.SetTitle("Forms");
+                                builder.SetPositiveButton("OK", (s, or) =>
                                 {
                                     // Retry runs the whole check again from the start.
                                     CheckForUpdates();
                                 });
-                                a.SetNegativeButton("Close", (s, ar) =>
+                                builder.SetNegativeButton("Close", (s, ar) =>
                                 {
                                     FinishAffinity();
                                 });
-                                a.SetCancelable(false);
-                                a.Show();
+                                builder.SetCancelable(false);
+                                builder.Show();
                             });
                         });
                     }
@@ -176,7 +176,7 @@ namespace Forms.Mobile.Droid
             }
 
             // A new handler is added on each Load call, so retries stack handlers.
-            _systemService.Sync.Progress += (s, e) =>
+            _serviceManager.Sync.Progress += (s, e) =>
             {
                 // This sets the view directly, so the Progress event has to be raised on the UI
                 // thread.
@@ -189,10 +189,10 @@ namespace Forms.Mobile.Droid
                 {
                     // Up to 3 attempts. Only ordinary errors use one up; an unauthorized error
                     // stops at once.
-                    int failedAttemts = 3;
+                    int maxAttempts = 3;
                     int attempt = 0;
 
-                    while (attempt < failedAttemts)
+                    while (attempt < maxAttempts)
                     {
                         try
                         {
@@ -212,7 +212,7 @@ namespace Forms.Mobile.Droid
 
                             // The device is registered before the sync; a failure in either step
                             // retries both.
-                            await _systemService.Sync.PushPullAsync();
+                            await _serviceManager.Sync.PushPullAsync();
 
                             StartMain();
 
@@ -236,23 +236,23 @@ namespace Forms.Mobile.Droid
 
                     // Reached only when all 3 attempts failed; success and unauthorized both break
                     // out earlier.
-                    if (attempt == failedAttemts)
+                    if (attempt == maxAttempts)
                     {
                         Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
                         {
-                            var a = new AndroidX.AppCompat.App.AlertDialog.Builder(this).SetMessage("Failed to load. Please try again.");
-                            a.SetTitle("Forms");
-                            a.SetPositiveButton("Retry", (s, ar) =>
+                            var builder = new AndroidX.AppCompat.App.AlertDialog.Builder(this).SetMessage("Failed to load. Please try again.");
+                            builder.SetTitle("Forms");
+                            builder.SetPositiveButton("Retry", (s, ar) =>
                             {
                                 // Retry starts 3 new attempts.
                                 Load();
                             });
-                            a.SetNegativeButton("Logout", async (s, ar) =>
+                            builder.SetNegativeButton("Logout", async (s, ar) =>
                             {
                                 await AuthenticateOrLogoutAsync();
                             });
-                            a.SetCancelable(false);
-                            a.Show();
+                            builder.SetCancelable(false);
+                            builder.Show();
                         });
                     }
                 });

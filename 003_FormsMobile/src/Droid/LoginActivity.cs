@@ -232,7 +232,7 @@ namespace Forms.Mobile.Droid
         {
             // Runs only after the user confirms, because it deletes all local data as well as the
             // company.
-            var a = new AndroidX.AppCompat.App.AlertDialog.Builder(this).SetTitle(Strings.ChangeCompany_Title).SetMessage(Strings.ChangeCompany_Message).SetCancelable(true).SetPositiveButton(Strings.ChangeCompany_Positive, async (s, e) =>
+            new AndroidX.AppCompat.App.AlertDialog.Builder(this).SetTitle(Strings.ChangeCompany_Title).SetMessage(Strings.ChangeCompany_Message).SetCancelable(true).SetPositiveButton(Strings.ChangeCompany_Positive, async (s, e) =>
             {
                 try
                 {
@@ -290,7 +290,7 @@ namespace Forms.Mobile.Droid
         /// </summary>
         protected override async void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
         {
-            if(requestCode == 1 && (int)resultCode == -1)
+            if(requestCode == 1 && resultCode == Result.Ok)
             {
                 await Login(data.GetStringExtra("user"), data.GetStringExtra("pass"));
             }

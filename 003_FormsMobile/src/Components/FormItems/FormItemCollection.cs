@@ -222,8 +222,8 @@ namespace Forms.Mobile.Components.FormItems
             items.Title = form.Title;
             items.Description = form.Description;
 
-            var normalGroups = form.Groups.Where(w => w.IsHeader).OrderBy(o => o.Order);
-            foreach (var group in normalGroups)
+            var headerGroups = form.Groups.Where(w => w.IsHeader).OrderBy(o => o.Order);
+            foreach (var group in headerGroups)
             {
                 if (!group.Options.ContainsKey("hide") || !bool.Parse(group.Options["hide"]))
                 {
@@ -255,7 +255,7 @@ namespace Forms.Mobile.Components.FormItems
                         input.EventsDisabled = true;
                         // Set after the question options, so this overrides any "enabled" option
                         // and makes the input read-only.
-                        input.SetOption("enabled", "False");
+                        input.SetOption(Input.OptionEnabled, "False");
                         if (answers != null)
                         {
                             input.SetValue(answer.Value);
@@ -347,7 +347,7 @@ namespace Forms.Mobile.Components.FormItems
             return input;
         }
 
-        public static Input GetInputFor(QuestionModel question, SubmissionQuestionModel submission, bool suppressEvents = false)
+        public static Input GetInputFor(QuestionModel question, SubmissionQuestionModel answer, bool suppressEvents = false)
         {
             if (question == null)
             {
@@ -365,12 +365,12 @@ namespace Forms.Mobile.Components.FormItems
                 input.SetEvents(question.Events);
             }
 
-            if (submission != null)
+            if (answer != null)
             {
                 // Option states are grouped by option and only the one with the highest
                 // OptionStateID of each is kept. For example, states 4 and 9 of one option leave 9.
                 // Null OptionStates passes null on.
-                input.LoadOptionState(submission.OptionStates?.GroupBy(g => g.Option)
+                input.LoadOptionState(answer.OptionStates?.GroupBy(g => g.Option)
                     .Select(s => s.OrderBy(o => o.OptionStateID).Last()).ToDictionary(k => k.Option, v => v.Value));
                 input.Validate();
             }

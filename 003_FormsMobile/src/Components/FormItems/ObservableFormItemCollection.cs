@@ -53,14 +53,11 @@ namespace Forms.Mobile.Components.FormItems
 
         public void BindEvents()
         {
-            var inputs = new List<Input>();
-            // The local list is filled but never read.
             Items.ForEach(a => 
             {
                 if (a is Input input)
                 {
                     input.BindEvents(this);
-                    inputs.Add(input);
                 }
             });
         }

@@ -76,8 +76,7 @@ namespace Forms.Mobile.Components.FormItems.Inputs
 					{
 						// When a condition holds, its option is set, and later matching configs
 						// overwrite earlier ones on the same option.
-						var res = observerConfig.Validate();
-						if (res)
+						if (observerConfig.Validate())
 						{
 							SetOption(observerConfig.InputOption, observerConfig.Value);
 						}

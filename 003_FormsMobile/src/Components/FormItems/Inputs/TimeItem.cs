@@ -40,8 +40,7 @@ namespace Forms.Mobile.Components.FormItems.Inputs
                 {
                     // TimeSpan has no "HH" format, so "hh" gives hours 00-23 here; 9h30m becomes
                     // "09:30".
-                    string value = Default.Value.ToString("hh\\:mm");
-                    SetValue(value);
+                    SetValue(Default.Value.ToString("hh\\:mm"));
                 }
             }
         }

@@ -16,7 +16,7 @@ namespace Forms.Mobile.Components.FormItems.Inputs.Observations
             Logger.Debug($"{nameof(BoolObserver)} validate {Input.GetValue<bool>()} {observation} {value}");
 
             // Unparseable text leaves b false, so it is then compared as false.
-            var result = bool.TryParse(value, out bool b);
+            bool.TryParse(value, out bool b);
 
             // Every observation except NotEqualTo is treated as equality.
             if (observation == Observation.NotEqualTo)
