@@ -47,11 +47,11 @@ namespace Forms.Mobile.Droid.Core.FormItems
             _input = Input as TimeItem;
             if (_input == null) throw new ArgumentException("input must be of type TextInput.");
 
-            _input.OptionChanged = Input_OptionChanged;
+            _input.OptionChanged = OptionChanged;
             SetStates();
         }
 
-        private void Input_OptionChanged(string option)
+        private void OptionChanged(string option)
         {
             Data.Services.Logger.Debug($"{_input.GetTitle()} [Time] Option changed {option}");
             if (!option.Equals("value"))
